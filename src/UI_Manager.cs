@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Declares no members; it only provides a component type.
+/// </summary>
+public class UI_Manager : MonoBehaviour {
+}
