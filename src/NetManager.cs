@@ -342,7 +342,7 @@ public class NetManager : MonoBehaviour
             Debug.Log("NetManager::Enqueue::" + request.ToString());
         }
 
-		if(StoredScore.ToString().Length > 0) {
+		if(StoredScore.ToString().Length <= 0) {
 			waiting = false;
 		} else {
 			if(PlayerIsRegistered() && !PlayerCheated()){

@@ -159,9 +159,11 @@ public class NetTest : MonoBehaviour{
 			if(fbLoggedIn) {
 				
 				if(GUI.Button(new Rect(Screen.width-150, 0, 150, 20), "Get Info")) {
+					FB.API("me", Facebook.HttpMethod.GET, APICallback);
 				}
 
 				if(GUI.Button(new Rect(Screen.width-150, 40, 150, 20), "Get Friends")) {
+					FB.API("me/friends", Facebook.HttpMethod.GET, APICallback);
 				}
 			}
 			break;
@@ -346,6 +348,11 @@ public class NetTest : MonoBehaviour{
 
 		result += reason;
 		
+	}
+
+	void APICallback(FBResult fbResult)
+	{
+		result = fbResult.Error != null ? fbResult.Error : fbResult.Text;
 	}
 
 	void CallFBLogout()

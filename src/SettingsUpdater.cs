@@ -26,13 +26,16 @@ public class SettingsUpdater : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Syncs the toggles to the saved state so the panel opens showing the current settings.
-		if(Mirage.GameSettingsManager.instance.GetSFXMuted()) {
+		// Both are read first: each index change sends UpdateSettings, which saves both toggles.
+		bool sfxMuted = Mirage.GameSettingsManager.instance.GetSFXMuted();
+		bool bgmMuted = Mirage.GameSettingsManager.instance.GetBGMMuted();
+		if(sfxMuted) {
 			sfx.SelectedIndex = muteValue;
 		} else {
 			sfx.SelectedIndex = unmuteValue;
 		}
 		
-		if(Mirage.GameSettingsManager.instance.GetBGMMuted()) {
+		if(bgmMuted) {
 			bgm.SelectedIndex = muteValue;
 		} else {
 			bgm.SelectedIndex = unmuteValue;

@@ -1,0 +1,7 @@
+public enum EnumMessagePanelType
+{
+	CHOICE,
+	DIALOG,
+	CONFIRM,
+	CANCEL
+}

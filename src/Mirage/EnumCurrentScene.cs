@@ -1,0 +1,13 @@
+namespace Mirage
+{
+	public enum EnumCurrentScene
+	{
+		START,
+		MAINMENU,
+		GARAGE,
+		MECHANICS,
+		INGAME,
+		LOADING,
+		MENU
+	}
+}
