@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using CodeStage.AntiCheat.ObscuredTypes;
+using Mirage;
 using UnityEngine;
 
 namespace Host
@@ -36,6 +37,10 @@ namespace Host
 	{
 		public static Settings Current { get; private set; }
 
+		static readonly Dictionary<string, EnumCurrentScene> SceneStates = new Dictionary<string, EnumCurrentScene> {
+			{ "MainMenu", EnumCurrentScene.MAINMENU }, { "Garage", EnumCurrentScene.GARAGE }, { "Mechanics", EnumCurrentScene.MECHANICS },
+			{ "gameplay", EnumCurrentScene.INGAME }, { "Loading", EnumCurrentScene.LOADING }, { "Menu", EnumCurrentScene.MENU } };
+
 		public Session(Settings settings)
 		{
 			Current = settings;
@@ -53,6 +58,10 @@ namespace Host
 			EngineHost.RegisterResource("_CarPartDictionary", PartCatalogue.Build);
 			EngineHost.LoadScene(settings.Scene ?? "Start");
 			EngineHost.Frame();
+			// A scene started directly is one the player reached through the menus.
+			EnumCurrentScene reached;
+			if (settings.Scene != null && SceneStates.TryGetValue(settings.Scene, out reached))
+				SceneKit.SetField(MenuManager.instance, "currentScene", reached);
 		}
 
 		/// <summary>Every scene starts with the persistent objects there, as the first scene would have made them.</summary>
@@ -116,6 +125,7 @@ namespace Host
 				else
 					EngineHost.GuiClick(x, y);
 				EngineHost.Frame();
+				EngineHost.Frame();
 				return "";
 			case "fb":
 				if (w[1] == "none")
@@ -170,7 +180,7 @@ namespace Host
 				sb.AppendLine("input " + PathOf(i.transform) + ": " + i.Text);
 			sb.AppendLine("buttons: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<tk2dUIItem>().Select(b => b.name)));
 			foreach (GuiRecord r in EngineHost.LastGui)
-				sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "gui {0} ({1},{2},{3},{4}): {5}", r.Kind, r.Rect.x, r.Rect.y, r.Rect.width, r.Rect.height, r.Text));
+				sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "gui {0} ({1},{2},{3},{4}): {5}", r.Kind, r.Rect.x, r.Rect.y, r.Rect.width, r.Rect.height, (r.Text ?? "").Replace("\n", "\\n")));
 			AudioSource music = BGMPlayer.instance.audio;
 			sb.AppendLine("music: " + (music.clip != null ? music.clip.name : "none") + (music.mute ? " (muted)" : ""));
 			return sb.ToString().TrimEnd();

@@ -21,16 +21,25 @@ namespace Tests
 
 		static int Pref(string key) => ObscuredPrefs.GetInt(key);
 
+		/// <summary>The stats viewer's lines, and what they must read for the loadout saved now.</summary>
+		static string Stats(World w) => string.Join("|", w.Show().Split('\n').Where(l => l.StartsWith("text stats/")));
+
+		static string Expected()
+		{
+			CarStats c = CarPartManager.instance.GetCurrentCarStats();
+			return "text stats/speed: " + (float)c.GetSpeedBonus() + "|text stats/acceleration: " + (float)c.GetAccelerationBonus()
+				+ "|text stats/multiplier: " + (float)c.GetMultiplierBonus();
+		}
+
 		static Material Mat(string field) => (Material)SceneKit.GetField(Object.FindObjectOfType<Customizer>(), field);
 
 		[Fact]
 		public void J10_CustomisePreviewCancelConfirmBack()
 		{
 			using World w = Garage();
-			string show = w.Show();
-			Assert.Contains("stats/speed: 16\n", show);
-			Assert.Contains("stats/acceleration: 0.5\n", show);
-			Assert.Contains("stats/multiplier: 1\n", show);
+			Assert.Equal(new[] { 1, 1, 1, 1, 0 }, new[] { "bumper", "rear", "rims", "spoiler", "sideskirt" }.Select(Pref));
+			string starter = Stats(w);
+			Assert.Equal(Expected(), starter);
 			Transform table = GameObject.Find("turntable").transform;
 			float y = table.eulerAngles.y;
 			w.Do("wait 0.5");
@@ -41,9 +50,12 @@ namespace Tests
 			w.Do("click 2", "wait 6");
 			Assert.Equal(103f, table.eulerAngles.y, 0.5f);
 			Assert.Equal(2, Pref("rims"));
-			Assert.Contains("stats/speed: 16.5\n", w.Show());
+			Assert.NotEqual(starter, Stats(w));
+			Assert.Equal(Expected(), Stats(w));
 
-			w.Do("click decals", "click red");
+			w.Do("click decals");
+			Assert.Contains("frontDecal, sideDecal, white", w.Show());
+			w.Do("click red");
 			Assert.Equal(4, Pref("DecalColor"));
 			Assert.True(Mat("decal").color == Color.red);
 			w.Do("click paint", "click blue");
@@ -58,7 +70,7 @@ namespace Tests
 			w.Do("click Cancel");
 			Assert.Contains("MessagePanel/text: Reverted to last loadout.", w.Show());
 			Assert.Equal(1, Pref("rims"));
-			Assert.Contains("stats/speed: 16\n", w.Show());
+			Assert.Equal(starter, Stats(w));
 			w.Do("click OK", "click rims", "click 1", "click Confirm");
 			Assert.Contains("MessagePanel/text: Changes saved.", w.Show());
 			w.Do("click Back", "wait 1");
@@ -76,30 +88,31 @@ namespace Tests
 			ObscuredPrefs.SetString("playerFB_ID", "1001");
 			NetManager.instance.SetNetCallSuccess(NetManager.NetCall.Register, true);
 
+			CarPart rims = CarPartManager.instance.GetCarPart(EnumSelectedCarPart.RIMS, 2);
 			w.Do("click rims", "click 2", "click Confirm");
 			AudioSource sfx = (AudioSource)SceneKit.GetField(BGMPlayer.instance, "sfxAudio");
 			Assert.Equal("notEnoughFunds", sfx.OneShots.Last().name);
-			Assert.DoesNotContain("Buy Alloy Rims", w.Show());
+			Assert.DoesNotContain("buyPanel", w.Show());
 
-			GameSettingsManager.instance.DepositCoins(250);
+			GameSettingsManager.instance.DepositCoins(rims.price + 50);
 			w.Do("click Confirm");
 			string show = w.Show();
-			Assert.Contains("buyPanel/text: Buy Alloy Rims for", show);
-			Assert.Contains("buyPanel/price: 100", show);
+			Assert.Contains("buyPanel/text: Buy " + rims.name + " for", show);
+			Assert.Contains("buyPanel/price: " + rims.price + "\n", show);
 			w.Do("click Buy-cancel");
 			Assert.Contains("MessagePanel/text: Transaction cancelled.", w.Show());
-			Assert.Equal(250, GameSettingsManager.instance.GetCoinCount());
+			Assert.Equal(rims.price + 50, GameSettingsManager.instance.GetCoinCount());
 			Assert.Equal(0, Pref("RIMS.2.bought"));
 
 			w.Do("click Confirm", "click Buy");
 			Assert.Contains("MessagePanel/text: Purchased part equipped.", w.Show());
-			Assert.Equal(150, GameSettingsManager.instance.GetCoinCount());
+			Assert.Equal(50, GameSettingsManager.instance.GetCoinCount());
 			Assert.Equal(1, Pref("RIMS.2.bought"));
-			Assert.True(w.WaitFor(() => server.Store.Get("1001").Parts.Contains(new Part("rims", 2, 100)) && server.Store.Get("1001").Coins == 150));
+			Assert.True(w.WaitFor(() => server.Store.Get("1001").Parts.Contains(new Part("rims", 2, rims.price)) && server.Store.Get("1001").Coins == 50));
 
 			w.Do("click Back", "wait 1", "click Garage", "wait 1");
 			Assert.Equal(2, Pref("rims"));
-			Assert.Contains("stats/speed: 16.5\n", w.Show());
+			Assert.Equal(Expected(), Stats(w));
 			Assert.True(w.WaitFor(() => server.Store.Get("1001").Equipped?["rims"] == 2));
 		}
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using DashboardServer;
 using Host;
 using UnityEngine;
@@ -23,6 +24,12 @@ namespace Tests
 		static string Prefs(params string[] keys)
 		{
 			return string.Join(" ", keys.Select(Session.Pref));
+		}
+
+		/// <summary>The server logs a request just after answering it: waits a little in real time.</summary>
+		static bool Served(List<string> log, string line)
+		{
+			return SpinWait.SpinUntil(() => { lock (log) return log.Contains(line); }, 2000);
 		}
 
 		[Fact]
@@ -72,7 +79,7 @@ namespace Tests
 			using var w = new World("NetTest", server.Url);
 			w.Do("fb 1001 Ana Cruz ana@example.com Manila", "wait 1.2");
 			Assert.Equal("FB.Init completed...", Area());
-			Assert.Contains("GET /dashboard/api/stats/highscore/ 400", log);
+			Assert.True(Served(log, "GET /dashboard/api/stats/highscore/ 400"));
 			Assert.InRange(Object.FindObjectOfType<FPSDisplay>().lastFPS, 45, 55);
 			Assert.Contains("gui Label (0,620,100,100): " + Object.FindObjectOfType<FPSDisplay>().lastFPS + " FPS", w.Show());
 
@@ -88,7 +95,8 @@ namespace Tests
 			w.Do("gui 75 125", "gui 1200 70 3", "gui 640 615");
 			Assert.True(w.WaitFor(() => Area().Contains("Car color saved."), 5));
 			w.Do("gui 75 225", "gui 640 615");
-			Assert.True(w.WaitFor(() => { lock (log) return log.Contains("POST /dashboard/api/stats/leaderboard/format/json 200"); }, 5));
+			Assert.True(w.WaitFor(() => Area() == "", 5));
+			Assert.True(Served(log, "POST /dashboard/api/stats/leaderboard/format/json 200"));
 			Player ana = server.Store.Get("1001");
 			Assert.Equal(((int?)500, (int?)250, "3"), (ana.Best, ana.Coins, ana.CarColor));
 

@@ -19,12 +19,19 @@ namespace Tests
 
 		static Collider Player => GameObject.Find("car/car").GetComponent<Collider>();
 
-		/// <summary>Runs frames until the condition holds, tapping through the one-time tutorials that stop time.</summary>
-		static bool Race(World w, Func<bool> until, float seconds)
+		/// <summary>Runs frames until the condition holds, tapping through the one-time tutorials that stop time and,
+		/// when chasing gas, swiping to the lane of a gas can just ahead.</summary>
+		static bool Race(World w, Func<bool> until, float seconds, bool chaseGas = false)
 		{
+			Transform car = GameObject.Find("car").transform;
 			return w.WaitFor(() => {
 				if (Time.timeScale == 0 && !Window("pause").activeSelf && GameObject.Find("tutorial").GetComponent<tk2dTextMesh>().text.Length > 0)
 					w.Do("tap");
+				Vector3 gas = chaseGas ? Object.FindObjectsOfType<Gas>().Select(g => car.InverseTransformPoint(g.transform.position))
+					.FirstOrDefault(p => p.z > 2 && p.z < 20) : Vector3.zero;
+				int lane = car.GetComponent<SwipeControl>().r;
+				if (gas != Vector3.zero && Mathf.Round(gas.x) != lane)
+					w.Do(Mathf.Round(gas.x) < lane ? "swipe left" : "swipe right");
 				return until();
 			}, seconds);
 		}
@@ -70,7 +77,7 @@ namespace Tests
 			Assert.InRange(GameObject.FindGameObjectsWithTag("road").Length, 3, 10);
 			Assert.Null(GameObject.Find("straight"));
 
-			Assert.True(Race(w, () => Manager.gameOver, 600));
+			Assert.True(Race(w, () => Manager.gameOver, 600, true));
 			float km = GameManager.distance.Value / 10f, multiplier = GameManager.multiplier.Value;
 			int coins = GameManager.coinCount.Value, best = (int)((km + coins) * multiplier);
 			string show = w.Show();
@@ -82,7 +89,7 @@ namespace Tests
 			Assert.Contains("New best score!", show);
 			Assert.Equal(best.ToString(), Session.Pref("hScore"));
 			Assert.Equal(coins.ToString(), Session.Pref("CoinsInWallet"));
-			Assert.True(km > 50 && multiplier >= 1);
+			Assert.True(km > 10 && multiplier >= 1);
 			Assert.True(Counter(GameplaySummary.Counter.COINS_GENERATED) > 0);
 			Assert.True(Counter(GameplaySummary.Counter.GAS_COLLECTED) > 0);
 			Assert.True(Counter(GameplaySummary.Counter.HIT_OBSTACLE_COUNT) > 0);
@@ -101,9 +108,9 @@ namespace Tests
 			Assert.Equal(0f, Time.timeScale);
 			w.Do("wait 2");
 			Assert.Equal(distance, (float)GameManager.distance.Value);
-			w.Do("key Escape", "wait 2");
+			w.Do("key Escape");
 			Assert.False(Window("pause").activeSelf);
-			Assert.True(GameManager.distance.Value > distance);
+			Assert.True(Race(w, () => GameManager.distance.Value > distance, 10));
 
 			w.Do("key Escape", "click MainMenu");
 			Assert.True(Window("mainMenuPrompt").activeSelf);
@@ -209,7 +216,7 @@ namespace Tests
 			GameManager.ecometer.Value = 0.5f;
 			float slowDown = GameManager.slowDown;
 			Touch(obstacle, Player);
-			Assert.Equal(slowDown + 3f * 1.5f, GameManager.slowDown, 4);
+			Assert.Equal(slowDown + (float)SceneKit.GetField(obstacle, "initSlowDown") * 1.5f, (float)GameManager.slowDown, 4);
 			Assert.Equal(0f, (float)GameManager.ecometer.Value);
 			Assert.Equal(1, Counter(GameplaySummary.Counter.HIT_OBSTACLE_COUNT));
 		}

@@ -24,6 +24,7 @@ namespace Tests
 		public World(string scene = null, string server = "http://127.0.0.1:9", int seed = 1, string prefs = null)
 		{
 			ResetGameStatics();
+			Facebook.FacebookAccount.Clear();
 			PrefsPath = prefs ?? Path.Combine(Path.GetTempPath(), "test-" + Guid.NewGuid().ToString("N") + ".prefs");
 			Session = new Session(new Settings { Server = server, Prefs = PrefsPath, Seed = seed, Scene = scene });
 		}

@@ -1,7 +1,6 @@
 // The race ("gameplay"): game manager with its windows, the car with the road spawner, road pieces (prefabs the
 // Spawner clones and pools), the obstacle and coin providers with their pools, countdown, camera, HUD and scenery.
 // Lanes are one unit apart; road pieces are 30 units long and head along +z.
-using System.Collections;
 using Mirage;
 using UnityEngine;
 using static Host.SceneKit;
@@ -14,14 +13,11 @@ namespace Host
 
 		public static void Build()
 		{
-			if (MenuManager.instance.GetScene() != EnumCurrentScene.INGAME)
-				Obj("raceEntry").AddComponent<RaceEntry>();
-
 			GameObject cam = Obj("camera", null, new Vector3(0, 1.5f, -3.5f), "MainCamera");
 			cam.AddComponent<Camera>();
 			Box(cam, new Vector3(6, 4, 1));
-			GameObject ecoGlow = Hidden("ecoGlow", cam);
-			Model("glow", ecoGlow);
+			GameObject ecoGlow = Model("ecoGlow", cam);
+			ecoGlow.SetActive(false);
 			ecoGlow.AddComponent<Blink>();
 			Add<WorldMove>(Model("sky", cam), "uvAnimationRate", new Vector2(0.02f, 0));
 
@@ -52,9 +48,9 @@ namespace Host
 			GameObject objectProvider = Obj("objectProvider", null, new Vector3(0, 0, 2), "objectProvider");
 			Box(objectProvider, new Vector3(0.5f, 0.5f, 0.5f));
 			Add<ObjectProvider>(objectProvider, "wayPoints", new Transform[0], "obstacle", new[] { "obstacle1", "carObstacle", "hole", "oil" },
-				"mulitiObstacle", new Vector3[4], "spawner", spawner,
-				"coneCloner", ObstaclePrefab("cone", 1f, true), "oilCloner", ObstaclePrefab("oil", 1.5f, true),
-				"carCloner", ObstaclePrefab("carObstacle", 3f, true), "holeCloner", ObstaclePrefab("hole", 2f, false));
+				"mulitiObstacle", new Vector3[3], "spawner", spawner,
+				"coneCloner", ObstaclePrefab("cone", 0.5f, true), "oilCloner", ObstaclePrefab("oil", 1f, true),
+				"carCloner", ObstaclePrefab("carObstacle", 2f, true), "holeCloner", ObstaclePrefab("hole", 1.5f, false));
 			Add<ObjectProviderModifier>(objectProvider, "objectProvider", objectProvider, "distanceModifierStart", 0f,
 				"distanceModifierEnd", 1500f, "modifierAmountStart", 1f, "modifierAmountEnd", 1.5f);
 			Add<Spawner>(spawner, "cam", cam, "straightCloner", straight, "leftCloner", left, "rightCloner", right,
@@ -203,19 +199,6 @@ namespace Host
 			go.AddComponent<tk2dSprite>();
 			go.AddComponent<tk2dTextMesh>().text = text;
 			return go;
-		}
-
-		/// <summary>Started straight into the race (--scene gameplay): MenuManager as the title tap and the main
-		/// menu's Start leave it, in the race and with the title's tap input off.</summary>
-		class RaceEntry : MonoBehaviour
-		{
-			IEnumerator Start()
-			{
-				yield return null;
-				SetField(MenuManager.instance, "currentScene", EnumCurrentScene.INGAME);
-				InputManager.instance.inputEnabled = false;
-				Destroy(gameObject);
-			}
 		}
 	}
 }

@@ -1,6 +1,6 @@
 // The "_CarPartDictionary" resource: the part catalogue (CarPartManager with its part arrays), three parts a slot.
 // Id 1 of the front bumper, back bumper, rims and spoiler is the free starter part; together they give the car
-// speed 16, acceleration 0.5 and multiplier 1. The cheapest paid parts (decals, 20) cost less than one race earns.
+// speed 16, acceleration 1 and multiplier 1. The cheapest paid parts (decals, 20) cost less than one race earns.
 using Mirage;
 using UnityEngine;
 using static Host.SceneKit;
@@ -14,13 +14,13 @@ namespace Host
 			GameObject go = Obj("_CarPartDictionary");
 			Add<CarPartManager>(go,
 				"frontBumpers", Slot(EnumSelectedCarPart.BUMPER,
-					"Stock Bumper", 0, 4f, 0.12f, 0.25f, "Sport Bumper", 150, 4.5f, 0.15f, 0.35f, "Racing Bumper", 400, 5f, 0.2f, 0.5f),
+					"Stock Bumper", 0, 4f, 0.25f, 0.25f, "Sport Bumper", 150, 4.5f, 0.3f, 0.35f, "Racing Bumper", 400, 5f, 0.4f, 0.5f),
 				"backBumpers", Slot(EnumSelectedCarPart.BACKBUMPER,
-					"Stock Rear", 0, 4f, 0.12f, 0.25f, "Sport Rear", 150, 4.5f, 0.15f, 0.35f, "Diffuser Rear", 400, 5f, 0.2f, 0.5f),
+					"Stock Rear", 0, 4f, 0.25f, 0.25f, "Sport Rear", 150, 4.5f, 0.3f, 0.35f, "Diffuser Rear", 400, 5f, 0.4f, 0.5f),
 				"rims", Slot(EnumSelectedCarPart.RIMS,
-					"Steel Rims", 0, 4f, 0.13f, 0.25f, "Alloy Rims", 100, 4.5f, 0.18f, 0.35f, "Chrome Rims", 300, 5f, 0.25f, 0.5f),
+					"Steel Rims", 0, 4f, 0.25f, 0.25f, "Alloy Rims", 100, 4.5f, 0.3f, 0.35f, "Chrome Rims", 300, 5f, 0.4f, 0.5f),
 				"spoilers", Slot(EnumSelectedCarPart.SPOILERS,
-					"Lip Spoiler", 0, 4f, 0.13f, 0.25f, "Duck Tail", 200, 4.5f, 0.18f, 0.35f, "GT Wing", 500, 5f, 0.25f, 0.5f),
+					"Lip Spoiler", 0, 4f, 0.25f, 0.25f, "Duck Tail", 200, 4.5f, 0.3f, 0.35f, "GT Wing", 500, 5f, 0.4f, 0.5f),
 				"sideSkirts", Slot(EnumSelectedCarPart.SIDESKIRTS,
 					"Basic Skirts", 30, 0.5f, 0.05f, 0.1f, "Sport Skirts", 120, 1f, 0.1f, 0.2f, "Aero Skirts", 350, 1.5f, 0.15f, 0.3f),
 				"frontDecals", Slot(EnumSelectedCarPart.FRONTDECAL,
