@@ -132,6 +132,7 @@ public class GameManager : MonoBehaviour
         acceleration = new RedundantType<ObscuredFloat> (0);
         doubleCoin = new RedundantType<ObscuredBool>(false);
         doubleCoinCounter = new RedundantType<ObscuredInt>(0);
+        m_summary.Init();
 
 		gas.Value = 100;
 		acceleration.Value = 0.5f;

@@ -305,7 +305,7 @@ public class NetManager : MonoBehaviour
 
 		if( NetCallSuccess(NetCall.ValidateScore) || !ObscuredPrefs.HasKey("hScore") // the whole point of storing the score is for players without data connection (e.g. testdrive)
 			 || !ObscuredPrefs.HasKey("HighScoreJSON") || StoredScore.ToString().Length <= 0
-			 || ObscuredPrefs.GetInt("hScore") < (int)((((float)p_distance.WebValue) + (int)p_coins.WebValue) * (float)p_multiplier.WebValue) ) {
+			 || ObscuredPrefs.GetInt("hScore") <= (int)((((float)p_distance.WebValue) + (int)p_coins.WebValue) * (float)p_multiplier.WebValue) ) {
 				StoredScore = request.value2;
 				StoredScoreHash = request.value3;
 				StoredGameStart = request.value4;

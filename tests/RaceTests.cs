@@ -110,7 +110,7 @@ namespace Tests
 			Assert.Equal(distance, (float)GameManager.distance.Value);
 			w.Do("key Escape");
 			Assert.False(Window("pause").activeSelf);
-			Assert.True(Race(w, () => GameManager.distance.Value > distance, 10));
+			Assert.True(Race(w, () => GameManager.distance.Value > distance && GameManager.m_summary.m_countSummary.Count > 0, 60));
 
 			w.Do("key Escape", "click MainMenu");
 			Assert.True(Window("mainMenuPrompt").activeSelf);
@@ -123,6 +123,7 @@ namespace Tests
 			Assert.Equal(0f, (float)GameManager.distance.Value);
 			Assert.Equal(100f, (float)GameManager.gas.Value);
 			Assert.False(CountDown.finishedCountdown);
+			Assert.Empty(GameManager.m_summary.m_countSummary);
 			Assert.Contains("text HUD/km: 0km", w.Show());
 
 			w.Do("key Escape", "click MainMenu", "click Yes", "wait 0.2");

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DashboardServer;
 using Host;
+using CodeStage.AntiCheat.ObscuredTypes;
 using Mirage;
 using UnityEngine;
 using Xunit;
@@ -25,21 +26,21 @@ namespace Tests
 
 		/// <summary>
 		/// Drives until the condition holds as a careful player would: taps through the one-time tutorials that
-		/// stop time and swipes away from obstacles ahead in the car's lane, so that the eco meter can fill.
+		/// stop time and steers towards the lane clear the farthest ahead, so that the eco meter can fill.
 		/// </summary>
 		static bool Race(World w, Func<bool> until)
 		{
 			Transform car = GameObject.Find("car").transform;
 			SwipeControl lane = car.GetComponent<SwipeControl>();
-			bool Blocked(int r, float ahead) => Object.FindObjectsOfType<Obstacle>().Any(o => {
-				Vector3 p = car.InverseTransformPoint(o.transform.position);
-				return o.GetComponent<Collider>().enabled && Math.Abs(p.x - r) < 0.9f && p.z > -1 && p.z < ahead;
-			});
+			float Clear(int r) => Object.FindObjectsOfType<Obstacle>().Where(o => o.GetComponent<Collider>().enabled)
+				.Select(o => car.InverseTransformPoint(o.transform.position)).Where(p => Math.Abs(p.x - r) < 0.9f && p.z > -1)
+				.Select(p => p.z).DefaultIfEmpty(99).Min();
 			return w.WaitFor(() => {
+				int best = new[] { lane.r, -1, 0, 1 }.OrderByDescending(Clear).First(), next = lane.r + Math.Sign(best - lane.r);
 				if (Time.timeScale == 0 && GameObject.Find("tutorial").GetComponent<tk2dTextMesh>().text.Length > 0)
 					w.Do("tap");
-				else if (Blocked(lane.r, 12))
-					w.Do(lane.r > 0 || lane.r == 0 && !Blocked(-1, 20) ? "swipe left" : "swipe right");
+				else if (Clear(lane.r) < 25 && Clear(best) > Clear(lane.r) && Clear(next) > 5)
+					w.Do(next < lane.r ? "swipe left" : "swipe right");
 				return until();
 			}, 600);
 		}
@@ -92,6 +93,7 @@ namespace Tests
 			Assert.True(Race(w, GameOver));
 			w.Do("wait 1", "click MainMenu", "click Yes");
 			Assert.True(Menus.Reach(w, "MainMenu"));
+			Assert.StartsWith("[{\"index\":", Session.Pref("HighScoreJSON"));
 			w.Do("click Leaderboard", "wait 1");
 			Assert.Empty(server.Store.Runs);
 			Assert.Null(server.Store.Get("1001").Best);
@@ -128,6 +130,18 @@ namespace Tests
 			Assert.Equal(int.Parse(Session.Pref("hScore")), again.Store.Get("1001").Best);
 			Assert.Single(again.Store.Runs);
 			Assert.True(w.WaitFor(() => w.Show().Contains("leaderboard/row1/name: Ana Cruz"), 5));
+		}
+
+		[Fact]
+		public void ANewBestPlayedOfflineReplacesTheStoredScore()
+		{
+			using World w = new World(scene: "gameplay");
+			GameManager gm = Object.FindObjectOfType<GameManager>();
+			foreach (float km in new[] { 100f, 200f })
+				typeof(GameManager).GetMethod("ValidateScore", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(gm, new object[] { new RedundantType<ObscuredFloat>(km), new RedundantType<ObscuredInt>(0), new RedundantType<ObscuredFloat>(1f) });
+			Assert.Equal("200", Session.Pref("hScore"));
+			Assert.Equal("20001", Session.Pref("HighScoreJSONHash"));
 		}
 	}
 }
