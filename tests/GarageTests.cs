@@ -41,14 +41,14 @@ namespace Tests
 			string starter = Stats(w);
 			Assert.Equal(Expected(), starter);
 			Transform table = GameObject.Find("turntable").transform;
-			float y = table.eulerAngles.y;
+			float y = table.rotation.eulerAngles.y;
 			w.Do("wait 0.5");
-			Assert.NotEqual(y, table.eulerAngles.y);
+			Assert.NotEqual(y, table.rotation.eulerAngles.y);
 
 			w.Do("click rims");
-			Assert.True(Session.Find<tk2dUIItem>("rims").GetComponentInChildren<tk2dTextMesh>().color == Color.yellow);
+			Assert.Equal(Color.yellow, Session.Find<tk2dUIItem>("rims").GetComponentInChildren<tk2dTextMesh>().color);
 			w.Do("click 2", "wait 6");
-			Assert.Equal(103f, table.eulerAngles.y, 0.5f);
+			Assert.Equal(103f, table.rotation.eulerAngles.y, 0.5f);
 			Assert.Equal(2, Pref("rims"));
 			Assert.NotEqual(starter, Stats(w));
 			Assert.Equal(Expected(), Stats(w));
@@ -57,10 +57,10 @@ namespace Tests
 			Assert.Contains("frontDecal, sideDecal, white", w.Show());
 			w.Do("click red");
 			Assert.Equal(4, Pref("DecalColor"));
-			Assert.True(Mat("decal").color == Color.red);
+			Assert.Equal(new Color(1, 0, 0), Mat("decal").color);
 			w.Do("click paint", "click blue");
 			Assert.Equal(2, Pref("BodyColor"));
-			Assert.True(Mat("body").color == new Color(0f, 0.5f, 1f));
+			Assert.Equal(new Color(0f, 0.5f, 1f), Mat("body").color);
 
 			w.Do("click sideskirts", "click 1");
 			Assert.Equal(1, Pref("sideskirt"));
@@ -125,9 +125,9 @@ namespace Tests
 			body.color = Color.black;
 			w.Do("wait 0.5");
 			Assert.Equal("mCar", car.name);
-			Assert.True(body.color == CarPartManager.GetColorFromCarColor(EnumCarColor.GREEN));
+			Assert.Equal(CarPartManager.GetColorFromCarColor(EnumCarColor.GREEN), body.color);
 			// Four one-triangle parts fitted (shell, bumper, rear, spoiler); the fifteen hidden ones left out.
-			Assert.Equal(12, car.GetComponent<MeshFilter>().mesh.vertexCount);
+			Assert.Equal(12, car.GetComponent<MeshFilter>().mesh.vertices.Length);
 			Assert.True(car.gameObject.activeSelf);
 			Assert.Same(GameObject.Find("turntable").transform, car.transform.parent);
 			Assert.True(car.transform.localPosition == new Vector3(0, 0, -0.5f));

@@ -49,7 +49,7 @@ namespace Tests
 			Assert.Equal(new Color(0, 0.5f, 1, 1), GameObject.Find("car").GetComponent<Renderer>().materials[0].color);
 			Assert.Equal("0 0.5 1", Prefs("BodyR", "BodyG", "BodyB"));
 			GuiRecord chosen = EngineHost.LastGui.Single(r => r.Kind == "Button" && r.Rect.y > 400 && r.Rect.y < 440 && r.Rect.width > 130);
-			Assert.InRange(chosen.Rect.center.x, 440, 460);
+			Assert.InRange(chosen.Rect.x + chosen.Rect.width / 2, 440, 460);
 
 			w.Do("gui 330 643", "gui 900 643", "gui 640 500", "wait 0.1");
 			Assert.Equal("rear", GameManagerMainMenu.state);

@@ -74,7 +74,7 @@ namespace Tests
 			Assert.True(Race(w, () => GameManager.coinCount.Value > 0, 60));
 			w.Do("wait 1");
 			Assert.NotEqual(before.Split('\n').Where(l => l.StartsWith("text HUD")), w.Show().Split('\n').Where(l => l.StartsWith("text HUD")));
-			Assert.InRange(GameObject.FindGameObjectsWithTag("road").Length, 3, 10);
+			Assert.InRange(Object.FindObjectsOfType<Transform>().Count(t => t.tag == "road"), 3, 10);
 			Assert.Null(GameObject.Find("straight"));
 
 			Assert.True(Race(w, () => Manager.gameOver, 600, true));
@@ -193,7 +193,7 @@ namespace Tests
 		{
 			using World w = new World("gameplay");
 			w.Do("wait 1");
-			GameObject pickup = EngineHost.AllObjects.First(g => g.name == "gas");
+			GameObject pickup = ((GameObject[])SceneKit.GetField(Object.FindObjectOfType<CoinProvider>(), "gasList"))[0];
 			pickup.SetActive(true);
 			w.Do("key Escape");
 			GameManager.distance.Value = 1500;

@@ -52,7 +52,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		}
 
 		public static bool HasKey(string key) => PlayerPrefs.HasKey(Key(key));
-		public static void DeleteKey(string key) => PlayerPrefs.DeleteKey(Key(key));
 
 		/// <summary>The stored value as text ("i:5", "s:name"...), or null: for the host's listing.</summary>
 		public static string GetStoredText(string key) => HasKey(key) ? PrefsCipher.Decode(PlayerPrefs.GetString(Key(key))) : null;

@@ -127,7 +127,7 @@ public static class FB
 
 namespace Facebook
 {
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, POST }
 
 	/// <summary>The account the sign-in service answers with (set by the host).</summary>
 	public static class FacebookAccount

@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public enum EaseType { linear, spring, easeInQuad, easeOutQuad, easeInOutQuad, easeOutExpo }
+	public enum EaseType { linear, spring, easeOutExpo }
 
 	enum Kind { MoveTo, MoveBy, ScaleTo, ScaleFrom, PunchScale, ShakePosition, ShakeRotation }
 
@@ -38,8 +38,6 @@ public class iTween : MonoBehaviour
 
 	public static void PutOnPath(GameObject target, Transform[] path, float percent) =>
 		target.transform.position = PointOnPath(Array.ConvertAll(path, t => t.position), percent);
-
-	public static void PutOnPath(GameObject target, Vector3[] path, float percent) => target.transform.position = PointOnPath(path, percent);
 
 	static Vector3 PointOnPath(Vector3[] p, float percent)
 	{
@@ -210,9 +208,6 @@ public class iTween : MonoBehaviour
 		{
 			case EaseType.linear: return t;
 			case EaseType.spring: return 1f - MathF.Exp(-6f * t) * MathF.Cos(3f * MathF.PI * t) * (1f - t);
-			case EaseType.easeInQuad: return t * t;
-			case EaseType.easeOutQuad: return 1f - (1f - t) * (1f - t);
-			case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
 			default: return t >= 1f ? 1f : 1f - MathF.Pow(2f, -10f * t);
 		}
 	}

@@ -1,7 +1,6 @@
 // Stand-in for SimpleJSON: JSON.Parse gives a JSONNode tree; a missing key or index gives a node that equals null
 // (and can be indexed further); ToString() is JSON text (strings quoted), the implicit string is the value.
 // Parsing is handed on to System.Text.Json. Not the real library.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -65,7 +64,6 @@ namespace SimpleJSON
 		};
 
 		public int AsInt => double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? (int)v : 0;
-		public float AsFloat => float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : 0f;
 
 		public bool AsBool => bool.TryParse(Value, out var b) ? b
 			: double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v != 0 : false;

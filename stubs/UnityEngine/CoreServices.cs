@@ -15,31 +15,22 @@ namespace UnityEngine
 		public static float deltaTime => World.dt;
 		public static float timeSinceLevelLoad => (float)(World.time - World.levelStart);
 		public static float timeScale { get => World.timeScale; set => World.timeScale = Math.Max(0f, value); }
-		public static float fixedDeltaTime => EngineHost.FrameTime;
 		public static int frameCount => World.frame;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		RightShift = 303, LeftShift, RightControl, LeftControl, RightAlt, LeftAlt,
-		Mouse0 = 323, Mouse1, Mouse2
+		Escape = 27, Space = 32,
+		LeftControl = 306, LeftAlt = 308,
+		Mouse0 = 323, Mouse1
 	}
 
 	// The host's presses last one frame. As with the engine's default input settings, Space is also "Jump",
@@ -52,14 +43,10 @@ namespace UnityEngine
 		static Vector3 nextMouse;
 
 		public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-		public static bool GetKey(KeyCode key) => keys.Contains(key);
 		public static bool GetMouseButtonDown(int button) => keys.Contains(KeyCode.Mouse0 + button);
-		public static bool GetMouseButton(int button) => keys.Contains(KeyCode.Mouse0 + button);
 		public static bool GetButtonDown(string buttonName) => buttons.Contains(buttonName);
-		public static bool GetButton(string buttonName) => buttons.Contains(buttonName);
 		public static Vector3 mousePosition { get; private set; }
 		public static Touch[] touches => (Touch[])current.Clone();
-		public static int touchCount => current.Length;
 		public static Touch GetTouch(int index) => current[index];
 
 		internal static void Press(KeyCode key)
@@ -112,7 +99,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
 
 	public static class Application
 	{
@@ -128,19 +115,13 @@ namespace UnityEngine
 			else World.pendingLoad = index;
 		}
 		public static string loadedLevelName => World.levelName;
-		public static int loadedLevel => World.levelIndex;
-		public static int levelCount => World.scenes.Count;
 		public static RuntimePlatform platform => RuntimePlatform.WindowsEditor;
-		public static bool isEditor => true;
-		public static string persistentDataPath => Path.GetDirectoryName(Path.GetFullPath(EngineHost.PrefsPath ?? Path.Combine(Path.GetTempPath(), "prefs")));
 		public static void Quit() => World.Quit();
 	}
 
 	public static class Resources
 	{
 		public static Object Load(string path) => World.LoadResource(path);
-		public static T Load<T>(string path) where T : Object => Load(path) as T;
-		public static Object Load(string path, Type systemTypeInstance) => systemTypeInstance.IsInstanceOfType(Load(path)) ? Load(path) : null;
 	}
 
 	// Kept in EngineHost.PrefsPath, one line a key: type (i, f, s), key and value, tab-separated, backslash-escaped.
@@ -197,10 +178,8 @@ namespace UnityEngine
 		public static float GetFloat(string key, float defaultValue = 0f) => D.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
 		public static bool HasKey(string key) => D.ContainsKey(key);
-		public static void DeleteKey(string key) { if (D.Remove(key)) Save(); }
 		public static void DeleteAll() { D.Clear(); Save(); }
 	}
 
@@ -209,11 +188,7 @@ namespace UnityEngine
 		public static bool isDebugBuild => true;
 		static void Write(object message) => Console.WriteLine(message == null ? "Null" : message.ToString());
 		public static void Log(object message) => Write(message);
-		public static void Log(object message, Object context) => Write(message);
-		public static void LogWarning(object message) => Write(message);
-		public static void LogWarning(object message, Object context) => Write(message);
 		public static void LogError(object message) => Write(message);
-		public static void LogError(object message, Object context) => Write(message);
 		public static void LogException(Exception exception) => Write(exception.GetType().Name + ": " + exception.Message + "\n"
 			+ string.Join("\n", (exception.StackTrace ?? "").Split('\n').Where(l => !l.Contains(" System.Reflection.") && !l.Contains(" UnityEngine.World."))));
 	}
@@ -226,7 +201,6 @@ namespace UnityEngine
 		internal static System.Random Reseed() { seeded = EngineHost.Seed; return rng = new System.Random(seeded); }
 		public static int Range(int min, int max) => max <= min ? min : R.Next(min, max);
 		public static float Range(float min, float max) => min + (float)R.NextDouble() * (max - min);
-		public static float value => (float)R.NextDouble();
 	}
 
 	public static class Screen

@@ -29,8 +29,8 @@ namespace UnityEngine
 		static readonly List<(Object obj, double at)> doomed = new List<(Object, double)>();
 		static List<MonoBehaviour> starts = new List<MonoBehaviour>();
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-		internal static int defer, frame, levelIndex = -1, pendingLoad = -1;
-		internal static double time, levelStart, realTime;
+		internal static int defer, frame, pendingLoad = -1;
+		internal static double time, levelStart;
 		internal static float dt, timeScale = 1f;
 		internal static string levelName = "";
 		internal static bool quit, inFrame;
@@ -60,13 +60,12 @@ namespace UnityEngine
 			{
 				object[] args = at == null ? null : new[] { arg ?? (at.IsValueType ? Activator.CreateInstance(at) : null) };
 				result = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
-				if (result is IEnumerator e) result = StartRoutine(mb, e, name);
+				if (result is IEnumerator e) result = StartRoutine(mb, e);
 			}
 			catch (Exception e) { Debug.LogException(e); }
 			return true;
 		}
 
-		internal static object Call(MonoBehaviour mb, string name, object arg, bool withArg) { Call(mb, name, arg, withArg, out var r); return r; }
 		static void Msg(MonoBehaviour mb, string name) => Call(mb, name, null, false, out _);
 
 		internal static bool Send(GameObject go, string name, object value, SendMessageOptions options)
@@ -333,9 +332,9 @@ namespace UnityEngine
 		}
 
 		// Coroutines
-		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e, string method = null)
+		internal static Coroutine StartRoutine(MonoBehaviour mb, IEnumerator e)
 		{
-			var r = new Coroutine { owner = mb, method = method };
+			var r = new Coroutine { owner = mb };
 			if (e == null) { r.done = true; return r; }
 			if (mb.dead || !mb.go.activeInHierarchy)
 			{
@@ -448,7 +447,6 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToArray()) if (!g.dead && g.transform._parent == null && !g.keep) Kill(g, true);
 			levelName = scenes[index].name;
-			levelIndex = index;
 			levelStart = time;
 			defer++;
 			try { scenes[index].build(); }
@@ -485,7 +483,7 @@ namespace UnityEngine
 			inFrame = true;
 			Input.Begin();
 			dt = EngineHost.FrameTime * timeScale;
-			if (frame > 0) { time += dt; realTime += EngineHost.FrameTime; }
+			if (frame > 0) time += dt;
 			var s = starts;
 			starts = new List<MonoBehaviour>();
 			foreach (var mb in s)
@@ -528,9 +526,9 @@ namespace UnityEngine
 			loaders.Clear();
 			loaded.Clear();
 			defer = frame = 0;
-			levelIndex = pendingLoad = -1;
+			pendingLoad = -1;
 			levelName = "";
-			time = levelStart = realTime = 0;
+			time = levelStart = 0;
 			timeScale = 1f;
 			dt = 0f;
 			quit = inFrame = false;

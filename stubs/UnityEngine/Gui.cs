@@ -79,12 +79,10 @@ namespace UnityEngine
 		public static Color color { get; set; } = Color.white;
 		public static bool Button(Rect position, string text) => GuiState.Button(position, text);
 		public static bool Button(Rect position, string text, GUIStyle style) => GuiState.Button(position, text);
-		public static bool Button(Rect position, Texture image) => GuiState.Button(position, image?.name);
 		public static bool Button(Rect position, Texture image, GUIStyle style) => GuiState.Button(position, image?.name);
 		public static void Label(Rect position, string text) => GuiState.Record("Label", position, text);
 		public static void Label(Rect position, string text, GUIStyle style) => GuiState.Record("Label", position, text);
 		public static void Label(Rect position, Texture image) => GuiState.Record("Label", position, image?.name);
-		public static void Label(Rect position, Texture image, GUIStyle style) => GuiState.Record("Label", position, image?.name);
 		public static string TextField(Rect position, string text) => GuiState.Field("TextField", position, text);
 		public static string TextArea(Rect position, string text) => GuiState.Field("TextArea", position, text);
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => Window(id, clientRect, func, text, null);
@@ -104,7 +102,5 @@ namespace UnityEngine
 	{
 		public string name = "";
 		public RectOffset overflow = new RectOffset();
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { name = other.name; overflow = new RectOffset(other.overflow.left, other.overflow.right, other.overflow.top, other.overflow.bottom); }
 	}
 }

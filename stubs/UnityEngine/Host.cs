@@ -2,7 +2,6 @@
 // and resources, feed input and run frames through EngineHost. Not part of the real engine's API.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -52,6 +51,5 @@ namespace UnityEngine
 		public static void GuiClick(float x, float y) => GuiState.QueueClick(x, y);
 		public static void GuiType(float x, float y, string text) => GuiState.QueueType(x, y, text);
 		public static IReadOnlyList<GuiRecord> LastGui => GuiState.LastDrawn;
-		public static IEnumerable<GameObject> AllObjects => World.objects.Where(g => !g.dead).ToArray();
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 {
 	public class AudioClip : Object
 	{
-		public AudioClip() { }
 		public AudioClip(string name) { this.name = name; }
 	}
 
@@ -27,8 +26,6 @@ namespace UnityEngine
 		// Host-facing: the clips given to PlayOneShot, oldest first (the last 32).
 		public readonly List<AudioClip> OneShots = new List<AudioClip>();
 		public void Play() => isPlaying = clip != null;
-		public void Stop() => isPlaying = false;
-		public void Pause() => isPlaying = false;
 		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
@@ -51,9 +48,7 @@ namespace UnityEngine
 			mainTexture = source.mainTexture;
 			offsets = new Dictionary<string, Vector2>(source.offsets);
 		}
-		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
 		public void SetTextureOffset(string propertyName, Vector2 offset) => offsets[propertyName] = offset;
-		public Vector2 GetTextureOffset(string propertyName) => offsets.TryGetValue(propertyName, out var v) ? v : Vector2.zero;
 	}
 
 	public class Renderer : Component
@@ -69,7 +64,6 @@ namespace UnityEngine
 			mats = Array.ConvertAll(mats, m => m == null ? null : new Material(m) { name = m.name + " (Instance)" });
 			owner = id;
 		}
-		public Material[] sharedMaterials { get => (Material[])mats.Clone(); set { mats = (Material[])(value ?? new Material[0]).Clone(); owner = 0; } }
 		public Material sharedMaterial
 		{
 			get => mats.Length > 0 ? mats[0] : null;
@@ -92,7 +86,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
 
@@ -103,8 +96,6 @@ namespace UnityEngine
 		public Mesh() { name = ""; }
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])(value ?? new Vector3[0]).Clone(); }
 		public int[] triangles { get => (int[])tris.Clone(); set => tris = (int[])(value ?? new int[0]).Clone(); }
-		public int vertexCount => verts.Length;
-		public void Clear() { verts = new Vector3[0]; tris = new int[0]; }
 		public void CombineMeshes(CombineInstance[] combine) => CombineMeshes(combine, true, true);
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices = true)
 		{
@@ -128,7 +119,7 @@ namespace UnityEngine
 		public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
 	public class Texture : Object
 	{
@@ -148,9 +139,7 @@ namespace UnityEngine
 			this.format = format;
 		}
 		public void ReadPixels(Rect source, int destX, int destY) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
 
 		// A real PNG of blank pixels (8-bit RGB for RGB24, else RGBA).
 		public byte[] EncodeToPNG()
@@ -195,10 +184,8 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		readonly byte[] data;
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { name = ""; data = Encoding.UTF8.GetBytes(text ?? ""); }
 		public string text => Encoding.UTF8.GetString(data);
-		public byte[] bytes => (byte[])data.Clone();
 		public override string ToString() => text;
 	}
 }

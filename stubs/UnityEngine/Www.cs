@@ -60,14 +60,9 @@ namespace UnityEngine
 
 		public string url { get; }
 		public string error { get; private set; }
-		public bool isDone => task.IsCompleted;
-		public byte[] bytes => body;
 		public string text => bodyText ??= new StreamReader(new MemoryStream(body), Encoding.UTF8).ReadToEnd();
 		public string data => text;
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Hashtable headers)
 		{
 			this.url = url;
