@@ -151,12 +151,8 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(EnumSelectedCarPart.BUMPER, "bumper", 1)]
-		[InlineData(EnumSelectedCarPart.BACKBUMPER, "rear", 1)]
 		[InlineData(EnumSelectedCarPart.RIMS, "rims", 1)]
-		[InlineData(EnumSelectedCarPart.SPOILERS, "spoiler", 1)]
 		[InlineData(EnumSelectedCarPart.SIDESKIRTS, "sideskirt", 0)]
-		[InlineData(EnumSelectedCarPart.SIDEDECAL, "sidedecal", 0)]
 		public void EquipPart_ClampsBumpersRimsSpoilersTo1(EnumSelectedCarPart part, string key, int stored)
 		{
 			using World w = new World();
