@@ -91,7 +91,6 @@ namespace Host
 				EngineHost.Frame();
 				return "";
 			case "tap":
-				EngineHost.PressMouse(0, centre);
 				EngineHost.SetTouches(new Touch { position = centre, phase = TouchPhase.Began });
 				EngineHost.Frame();
 				EngineHost.SetTouches(new Touch { position = centre, phase = TouchPhase.Ended });

@@ -60,8 +60,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		float Value => CryptoKeys.Float(hidden ^ key);
 		public static implicit operator ObscuredFloat(float v) => new ObscuredFloat(v);
 		public static implicit operator float(ObscuredFloat v) => v.Value;
-		public static ObscuredFloat operator ++(ObscuredFloat v) => new ObscuredFloat(v.Value + 1);
-		public static ObscuredFloat operator --(ObscuredFloat v) => new ObscuredFloat(v.Value - 1);
 		public bool Equals(ObscuredFloat other) => Value.Equals(other.Value);
 		public override bool Equals(object obj) => obj is ObscuredFloat o && Equals(o);
 		public override int GetHashCode() => Value.GetHashCode();

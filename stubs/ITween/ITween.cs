@@ -13,9 +13,8 @@ public class iTween : MonoBehaviour
 
 	Kind kind;
 	Hashtable args;
-	float time = 1f, delay, elapsed, last;
+	float time = 1f, elapsed, last;
 	EaseType ease = EaseType.easeOutExpo;
-	bool started, local;
 	Vector3 from, to, offset;
 	Vector3[] path;
 
@@ -62,20 +61,12 @@ public class iTween : MonoBehaviour
 		tw.args = args;
 		if (args["time"] != null)
 			tw.time = Num(args["time"]);
-		if (args["delay"] != null)
-			tw.delay = Num(args["delay"]);
 		if (args["easetype"] is EaseType e)
 			tw.ease = e;
-		else if (args["easetype"] is string s)
-			Enum.TryParse(s, out tw.ease);
-		tw.local = args["islocal"] is bool b && b;
-		if (tw.delay <= 0)
-			tw.Begin();
+		tw.Begin();
 	}
 
 	static float Num(object o) => o is float f ? f : Convert.ToSingle(o);
-
-	static Vector3 Vec(object o) => o is Transform t ? t.position : (Vector3)o;
 
 	Vector3 Axes(Vector3 v)
 	{
@@ -83,30 +74,15 @@ public class iTween : MonoBehaviour
 			v.x = Num(args["x"]);
 		if (args["y"] != null)
 			v.y = Num(args["y"]);
-		if (args["z"] != null)
-			v.z = Num(args["z"]);
 		return v;
-	}
-
-	Vector3 Position
-	{
-		get => local ? transform.localPosition : transform.position;
-		set
-		{
-			if (local)
-				transform.localPosition = value;
-			else
-				transform.position = value;
-		}
 	}
 
 	static int Channel(Kind k) => k == Kind.MoveTo ? 1 : k == Kind.ScaleTo || k == Kind.ScaleFrom || k == Kind.PunchScale ? 2 : 0;
 
 	void Begin()
 	{
-		started = true;
 		foreach (var other in GetComponents<iTween>())
-			if (other != this && other.started && Channel(other.kind) == Channel(kind) && Channel(kind) > 0)
+			if (other != this && Channel(other.kind) == Channel(kind) && Channel(kind) > 0)
 			{
 				other.enabled = false;
 				Destroy(other);
@@ -115,24 +91,23 @@ public class iTween : MonoBehaviour
 		switch (kind)
 		{
 			case Kind.MoveTo:
-				from = Position;
-				if (args["path"] is Vector3[] || args["path"] is Transform[])
+				from = transform.position;
+				if (args["path"] is Vector3[] p)
 				{
-					var p = args["path"] is Transform[] ts ? Array.ConvertAll(ts, t => t.position) : (Vector3[])args["path"];
 					path = new Vector3[p.Length + 1];
 					path[0] = from;
 					p.CopyTo(path, 1);
 				}
 				else
-					to = Axes(args["position"] != null ? Vec(args["position"]) : from);
+					to = Axes(args["position"] != null ? (Vector3)args["position"] : from);
 				break;
 			case Kind.ScaleTo:
 				from = scale;
-				to = Axes(args["scale"] != null ? Vec(args["scale"]) : scale);
+				to = Axes(args["scale"] != null ? (Vector3)args["scale"] : scale);
 				break;
 			case Kind.ScaleFrom:
 				to = scale;
-				from = Axes(args["scale"] != null ? Vec(args["scale"]) : scale);
+				from = Axes(args["scale"] != null ? (Vector3)args["scale"] : scale);
 				transform.localScale = from;
 				break;
 			case Kind.PunchScale:
@@ -147,13 +122,6 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		if (!started)
-		{
-			delay -= Time.deltaTime;
-			if (delay > 0)
-				return;
-			Begin();
-		}
 		elapsed += Time.deltaTime;
 		float t = time <= 0 ? 1f : Mathf.Clamp01(elapsed / time);
 		Apply(t, Ease(ease, t));
@@ -173,7 +141,7 @@ public class iTween : MonoBehaviour
 		switch (kind)
 		{
 			case Kind.MoveTo:
-				Position = path != null ? PointOnPath(path, e) : from + (to - from) * e;
+				transform.position = path != null ? PointOnPath(path, e) : from + (to - from) * e;
 				break;
 			case Kind.MoveBy:
 				transform.position += transform.rotation * (to * (e - last));

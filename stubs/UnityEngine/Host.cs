@@ -46,7 +46,6 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) => Input.Press(key);
 		public static void PressButton(string name) => Input.PressButton(name);
-		public static void PressMouse(int button, Vector2 position) => Input.PressMouse(button, position);
 		public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
 		public static void GuiClick(float x, float y) => GuiState.QueueClick(x, y);
 		public static void GuiType(float x, float y, string text) => GuiState.QueueType(x, y, text);
