@@ -9,20 +9,20 @@ namespace Tests
 {
 	public class AccountTests
 	{
-		public static Server Started(string secret = Server.DefaultSecret)
+		internal static Server Started(string secret = Server.DefaultSecret)
 		{
 			Server s = new Server(0, secret);
 			s.Start();
 			return s;
 		}
 
-		public static string Panel()
+		internal static string Panel()
 		{
 			return ((tk2dTextMesh)SceneKit.GetField(MenuManager.instance.messagePanel, "text")).text;
 		}
 
 		/// <summary>From the title: logs in through the social button and sends the prefilled form.</summary>
-		public static void Register(World w, string account = "1001 Ana Cruz ana@example.com Manila")
+		internal static void Register(World w, string account = "1001 Ana Cruz ana@example.com Manila")
 		{
 			Menus.Enter(w);
 			w.Do("fb " + account, "click Facebook");
