@@ -49,9 +49,11 @@ public class CarPartManager : MonoBehaviour {
 				{
 					// ... and if we don't find one anywhere, then load the prefab from the resources folder ..
 					var _prefab = Resources.Load( "_CarPartDictionary" ) as GameObject;
-					// This throws if no "_CarPartDictionary" resource exists, because _prefab
-					// would be null.
-					_instance = _prefab.GetComponent< CarPartManager >();
+					// The prefab is an asset: a live copy of it is made, when it exists.
+					if(_prefab != null)
+					{
+						_instance = (Instantiate( _prefab ) as GameObject).GetComponent< CarPartManager >();
+					}
 				}
 				
 				if(_instance == null)
@@ -157,9 +159,9 @@ public class CarPartManager : MonoBehaviour {
 		// spoilers, IDs 0 and 1 both resolve to slot 0. For skirts and decals, ID 0 gives index -1
 		// and falls through to the id-0 part below. Example: rims ID 3 returns rims[2].
 		if (0 <= (int)index && (int)index < parts.Length) {
-			// This writes the requested ID onto the shared array element, overwriting the 0-based
-			// id that InitializeCarParts set. Later readers of the same element see whichever ID
-			// was asked for last.
+			// This writes the requested ID onto the shared array element, overwriting the id that
+			// InitializeCarParts set. Later readers of the same element see whichever ID was asked
+			// for last.
 			parts [(int)index].id = partID;
 			return parts [(int)index];
 		} 
@@ -169,37 +171,37 @@ public class CarPartManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This gives each part its type and a 0-based id equal to its array slot. Here front bumpers
-	/// are tagged BUMPER, not FRONTBUMPER.
+	/// This gives each part its type and its 1-based id, its array slot plus one. Here front
+	/// bumpers are tagged BUMPER, not FRONTBUMPER.
 	/// </summary>
 	public void InitializeCarParts(){
 		for (ObscuredInt i = 0; (int)i < frontBumpers.Length; i++) {
 			frontBumpers[(int)i].type = EnumSelectedCarPart.BUMPER;
-			frontBumpers[(int)i].id = i;
+			frontBumpers[(int)i].id = (int)i + 1;
 		}
 		for (ObscuredInt i = 0; (int)i < backBumpers.Length; i++) {
 			backBumpers[(int)i].type = EnumSelectedCarPart.BACKBUMPER;
-			backBumpers[(int)i].id = i;
+			backBumpers[(int)i].id = (int)i + 1;
 		}
 		for (ObscuredInt i = 0; (int)i < sideSkirts.Length; i++) {
 			sideSkirts[(int)i].type = EnumSelectedCarPart.SIDESKIRTS;
-			sideSkirts[(int)i].id = i;
+			sideSkirts[(int)i].id = (int)i + 1;
 		}
 		for (ObscuredInt i = 0; (int)i < rims.Length; i++) {
 			rims[(int)i].type = EnumSelectedCarPart.RIMS;
-			rims[(int)i].id = i;
+			rims[(int)i].id = (int)i + 1;
 		}
 		for (ObscuredInt i = 0; (int)i < frontDecals.Length; i++) {
 			frontDecals[(int)i].type = EnumSelectedCarPart.FRONTDECAL;
-			frontDecals[(int)i].id = i;
+			frontDecals[(int)i].id = (int)i + 1;
 		}
 		for (ObscuredInt i = 0; (int)i < sideDecals.Length; i++) {
 			sideDecals[(int)i].type = EnumSelectedCarPart.SIDEDECAL;
-			sideDecals[(int)i].id = i;
+			sideDecals[(int)i].id = (int)i + 1;
 		}
 		for (ObscuredInt i = 0; (int)i < spoilers.Length; i++) {
 			spoilers[(int)i].type = EnumSelectedCarPart.SPOILERS;
-			spoilers[(int)i].id = i;
+			spoilers[(int)i].id = (int)i + 1;
 		}
 	}
 
@@ -218,46 +220,45 @@ public class CarPartManager : MonoBehaviour {
 		//run through every part type
 		//Car Bumper
 		for (ObscuredInt i = 0; (int)i < frontBumpers.Length; i++) {
-			// The loop index is 0-based, but BoughtPart treats the ID as 1-based. Slot 0 always
-			// counts as bought, since ID 0 returns true, and for bumpers, rims and spoilers slot 1
-			// also counts as bought through ID 1.
-			if (BoughtPart (EnumSelectedCarPart.BUMPER, i)) {
+			// The loop index is the 0-based slot, and BoughtPart takes the 1-based ID, slot plus one.
+			// For bumpers, rims and spoilers slot 0 counts as bought through ID 1.
+			if (BoughtPart (EnumSelectedCarPart.BUMPER, (int)i + 1)) {
 				currentBoughtParts.Add(frontBumpers[(int)i]);
 			}
 		}
 		//Back Bumper
 		for (ObscuredInt i = 0; (int)i < backBumpers.Length; i++) {
-			if (BoughtPart (EnumSelectedCarPart.BACKBUMPER, i)) {
+			if (BoughtPart (EnumSelectedCarPart.BACKBUMPER, (int)i + 1)) {
 				currentBoughtParts.Add(backBumpers[(int)i]);
 			}
 		}
 		//Car SideSkirts
 		for (ObscuredInt i = 0; (int)i < sideSkirts.Length; i++) {
-			if (BoughtPart (EnumSelectedCarPart.SIDESKIRTS, i)) {
+			if (BoughtPart (EnumSelectedCarPart.SIDESKIRTS, (int)i + 1)) {
 				currentBoughtParts.Add(sideSkirts[(int)i]);
 			}
 		}
 		//Car Rims
 		for (ObscuredInt i = 0; (int)i < rims.Length; i++) {
-			if (BoughtPart (EnumSelectedCarPart.RIMS, i)) {
+			if (BoughtPart (EnumSelectedCarPart.RIMS, (int)i + 1)) {
 				currentBoughtParts.Add(rims[(int)i]);
 			}
 		}
 		//Car FrontDecals
 		for (ObscuredInt i = 0; (int)i < frontDecals.Length; i++) {
-			if (BoughtPart (EnumSelectedCarPart.FRONTDECAL, i)) {
+			if (BoughtPart (EnumSelectedCarPart.FRONTDECAL, (int)i + 1)) {
 				currentBoughtParts.Add(frontDecals[(int)i]);
 			}
 		}
 		//Car SideDecals
 		for (ObscuredInt i = 0; (int)i < sideDecals.Length; i++) {
-			if (BoughtPart (EnumSelectedCarPart.SIDEDECAL, i)) {
+			if (BoughtPart (EnumSelectedCarPart.SIDEDECAL, (int)i + 1)) {
 				currentBoughtParts.Add(sideDecals[(int)i]);
 			}
 		}
 		//Car Spoilers
 		for (ObscuredInt i = 0; (int)i < spoilers.Length; i++) {
-			if (BoughtPart (EnumSelectedCarPart.SPOILERS, i)) {
+			if (BoughtPart (EnumSelectedCarPart.SPOILERS, (int)i + 1)) {
 				currentBoughtParts.Add(spoilers[(int)i]);
 			}
 		}

@@ -98,8 +98,8 @@ void UserCallBack(FBResult result)
 	}
 	
 void RegistrationForm(int id) {
-		// The label shows the window id passed by GUI.Window, which is 0 here, not the id field.
-		GUI.Label(new Rect(0, 0, registrationForm.width, 100), "ID: " + id);	
+		// The label shows the id field, not the window id passed by GUI.Window.
+		GUI.Label(new Rect(0, 0, registrationForm.width, 100), "ID: " + this.id);	
 	}
 
 

@@ -271,9 +271,9 @@ public class GameManager : MonoBehaviour
 
         ObscuredInt highScore = ObscuredPrefs.GetInt("hScore");
 
-        // Score = round((km + coins) * multiplier). Example: 123.4 km, 50 coins, multiplier 1.5
-        // gives round(260.1) = 260.
-        Score.Value = (ObscuredInt)(Mathf.Round((km.UIValue + coinCount.UIValue) * multiplier.UIValue));
+        // Score = (km + coins) * multiplier, truncated as the stored high score. Example: 123.4 km,
+        // 50 coins, multiplier 1.5 gives 260.1, shown as 260.
+        Score.Value = (ObscuredInt)((km.UIValue + coinCount.UIValue) * multiplier.UIValue);
 
         pauseWindow.gameObject.SetActive(false);
         gameOverWindow.gameObject.SetActive(true);
@@ -367,8 +367,7 @@ public class GameManager : MonoBehaviour
         ObscuredFloat hDistance = distance.UIValue / 10;
         distanceText.text = "" + hDistance + "km";
 
-        // The running score truncates by cast, while the final score rounds, so the two can differ
-        // by one at game over.
+        // The running score truncates by cast, as the final score does.
         Score.Value = (ObscuredInt)((hDistance + coinCount.UIValue) * multiplier.UIValue);
 
         currentScoreText.transform.GetComponent<tk2dTextMesh>().text = "" + Score.UIValue;

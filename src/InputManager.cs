@@ -66,7 +66,9 @@ public class InputManager : MonoBehaviour {
 		switch (inputEvt) {
 		case EnumInputEvents.Click:
 			Debug.Log(inputEvt);
-			InputEvent(inputEvt);
+			if (InputEvent != null) {
+				InputEvent(inputEvt);
+			}
 			break;
 		}
 	}

@@ -9,7 +9,7 @@ public class Input_Keyboard{
 	public static IEnumerator Start() {
 		while (true) {
 			// Left-click or space bar
-			if (Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space)) {
+			if ((Input.GetMouseButtonDown(0) || Input.GetKeyDown(KeyCode.Space)) && InputEvent != null) {
 				InputEvent(EnumInputEvents.Click);
 			}
 			yield return null;

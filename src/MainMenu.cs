@@ -14,14 +14,14 @@ public class MainMenu : MonoBehaviour {
 	private Rect panelRect;
 	
 	/// <summary>
-	/// Evaluated once when the object is created, so later screen height changes do not alter it.
+	/// Set once at Start, so later screen height changes do not alter it.
 	/// </summary>
-	private float panelHeight = Screen.height / 4f;
+	private float panelHeight;
 	
 	
 	// Use this for initialization
 	void Start () {
-		
+		panelHeight = Screen.height / 4f;
 		
 	}
 	

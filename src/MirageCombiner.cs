@@ -73,7 +73,7 @@ public class MirageCombiner : MonoBehaviour
     }
 
     /// <summary>
-    /// Merges every child mesh into this object's mesh using world matrices, then hides the sources
+    /// Merges every child mesh into this object's mesh in its local frame, then hides the sources
     /// and restores the saved pose and parenting.
     /// </summary>
     void Combine()
@@ -84,7 +84,7 @@ public class MirageCombiner : MonoBehaviour
         while (i < meshFilters.Length)
         {
             combine[i].mesh = meshFilters[i].sharedMesh;
-            combine[i].transform = meshFilters[i].transform.localToWorldMatrix;
+            combine[i].transform = transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
             // Every filter found is deactivated, this object's own filter included, which is why
             // this object is reactivated after the merge.
             meshFilters[i].gameObject.active = false;

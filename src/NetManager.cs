@@ -118,8 +118,10 @@ public class NetManager : MonoBehaviour
 		{EnumSelectedCarPart.SIDESKIRTS, "sideskirts"},
 	};
 
-	public string url = "http://203.0.113.10";
+	public string url = "https://203.0.113.10";
 	public string hashCode = "YOUR_HASH_SECRET";
+	public string apiUser = "YOUR_API_USER";
+	public string apiPassword = "YOUR_API_PASSWORD";
 	Queue requests = new Queue();
 	
 	string result = string.Empty;
@@ -690,7 +692,7 @@ public class NetManager : MonoBehaviour
 		Hashtable headers = form.headers;
 		byte[] rawData = form.data;
 
-		headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("YOUR_API_USER:YOUR_API_PASSWORD"));
+		headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(apiUser + ":" + apiPassword));
 
 		WWW www = new WWW(url + apiName, rawData, headers);
 		yield return StartCoroutine(WaitForRequest(www));
@@ -765,13 +767,13 @@ public class NetManager : MonoBehaviour
 			       }
 					}
 
-					if( NetCallSuccess(NetCall.ValidateScore) || NetCallSuccess(NetCall.Highscore) ) {
+					if( playerData.highscore != null && (NetCallSuccess(NetCall.ValidateScore) || NetCallSuccess(NetCall.Highscore)) ) {
 						ObscuredPrefs.SetInt("hScore", int.Parse(playerData.highscore));
 					} else {
 						ObscuredPrefs.SetInt ("hScore", Mathf.Max(
 							ObscuredPrefs.GetInt("hScore", 0),
 							PlayerPrefs.GetInt("user.highscore", 0), 
-							int.Parse(playerData.highscore)));
+							int.Parse(playerData.highscore ?? "0")));
 					}
 
 					finishedUpdating = true;
@@ -810,12 +812,6 @@ public class NetManager : MonoBehaviour
 				break;
 
 			case NetCall.GetCoins:
-						if(mergeData) {
-							PostData();
-						} else if(syncingData) {
-							GetEquipment ();
-						}
-
 				    if(N != null && N["data"] != null && N["data"]["usercoins"] != null && N["data"]["usercoins"].Count > 0 && N["data"]["usercoins"][0]["total_coins"] != null){
 						JSONNode totalCoinNode = N["data"]["usercoins"][0]["total_coins"];
 						int totalCoinCount = totalCoinNode.AsInt;
@@ -827,6 +823,12 @@ public class NetManager : MonoBehaviour
 					} else {
 						 SetNetCallSuccess(currentRequest.currentNetCall, false);
 					}
+
+						if(mergeData) {
+							PostData();
+						} else if(syncingData) {
+							GetEquipment ();
+						}
 				break;
 				case NetCall.GetTransaction:
 					print("result: " + EN);

@@ -8,6 +8,8 @@ public class NetTest : MonoBehaviour{
 	
 	public string url;
 	public string hashCode;
+	public string apiUser = "USERNAME";
+	public string apiPassword = "PASSWORD";
 
 	public enum NetCall {
 		Register,
@@ -249,21 +251,21 @@ public class NetTest : MonoBehaviour{
 
 		Hashtable headers = form.headers;
 		byte[] rawData = form.data;
-		headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("USERNAME:PASSWORD"));
+		headers["Authorization"] = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(apiUser + ":" + apiPassword));
 
 		WWW www = new WWW(url + apiName, rawData, headers);
 
-		yield return StartCoroutine(WaitForRequest(www));
+		yield return StartCoroutine(WaitForRequest(www, currentNetCall));
 	}
 
 
-	IEnumerator WaitForRequest(WWW www) {
+	IEnumerator WaitForRequest(WWW www, NetCall call) {
 
 		yield return www;
 
 		if(www.error == null) {
 
-			if(currentNetCall == NetCall.Leaderboard) {
+			if(call == NetCall.Leaderboard) {
 				
 				string what = www.data;
 			
@@ -277,10 +279,10 @@ public class NetTest : MonoBehaviour{
 				Rank[] currRank = new Rank[N["data"]["rank"].Count];
 			
 				if(N["data"]["rank"].Count != 0) {
-					currRank[0].rank = N["data"]["rank"][0]["rank"].ToString();
-					currRank[0].name = N["data"]["rank"][0]["name"].ToString();
-					currRank[0].highscore = N["data"]["rank"][0]["highscore"].ToString();
-					currRank[0].user = N["data"]["rank"][0]["user"].ToString();
+					currRank[0].rank = N["data"]["rank"][0]["rank"].Value;
+					currRank[0].name = N["data"]["rank"][0]["name"].Value;
+					currRank[0].highscore = N["data"]["rank"][0]["highscore"].Value;
+					currRank[0].user = N["data"]["rank"][0]["user"].Value;
 					
 					print ("currRank[0].rank: " + currRank[0].rank);
 					print ("currRank[0].name: " + currRank[0].name);
@@ -289,10 +291,10 @@ public class NetTest : MonoBehaviour{
 				}
 
 				for(int i=0; i < N["data"]["top"].Count; ++i) {
-					topData[i].rank = N["data"]["top"][i]["rank"].ToString();
-					topData[i].name = N["data"]["top"][i]["name"].ToString();
-					topData[i].highscore = N["data"]["top"][i]["highscore"].ToString();
-					topData[i].user = N["data"]["top"][i]["user"].ToString();
+					topData[i].rank = N["data"]["top"][i]["rank"].Value;
+					topData[i].name = N["data"]["top"][i]["name"].Value;
+					topData[i].highscore = N["data"]["top"][i]["highscore"].Value;
+					topData[i].user = N["data"]["top"][i]["user"].Value;
 					
 					print ("fb_data["+i+"].rank: " + topData[i].rank);
 					print ("fb_data["+i+"].name: " + topData[i].name);

@@ -134,7 +134,9 @@ public class RedundantType<T> {
 		m_indexMap["0x11"] = availableIndex[randomIndex];
 		availableIndex.RemoveAt(randomIndex);
 
-		Debug.Log (String.Format("Default: {0} | UI: {1} | Game: {2} | Web: {3}", m_indexMap["0x00"], m_indexMap["0x01"], m_indexMap["0x10"], m_indexMap["0x11"]));
+		if (Debug.isDebugBuild) {
+			Debug.Log (String.Format("Default: {0} | UI: {1} | Game: {2} | Web: {3}", m_indexMap["0x00"], m_indexMap["0x01"], m_indexMap["0x10"], m_indexMap["0x11"]));
+		}
 	}
 
 	/// <summary>

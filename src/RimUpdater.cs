@@ -13,17 +13,17 @@ public class RimUpdater : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-        // Reads the preference every frame, so a rim choice applies at once. Values other than 1–3
-        // keep the current texture.
-        if(PlayerPrefs.GetInt("rims") == 1)
+        // Reads the preference every frame, so a rim choice applies at once. The picker stores 0–2;
+        // other values keep the current texture.
+        if(PlayerPrefs.GetInt("rims") == 0)
         {
             renderer.material.mainTexture = txt1;
         }
-        if(PlayerPrefs.GetInt("rims") == 2)
+        if(PlayerPrefs.GetInt("rims") == 1)
         {
             renderer.material.mainTexture = txt2;
         }
-        if(PlayerPrefs.GetInt("rims") == 3)
+        if(PlayerPrefs.GetInt("rims") == 2)
         {
             renderer.material.mainTexture = txt3;
         }

@@ -11,9 +11,10 @@ public class ScreenShot : MonoBehaviour {
 	/// Window is centred, 1/1.2 of screen width and half its height; on 1200x800 that gives x 100,
 	/// y 200, 1000 by 400.
 	/// </summary>
-	Rect window =  new Rect(Screen.width/2 - (Screen.width/1.2f)/2, Screen.height/2 - Screen.height/4, Screen.width/1.2f, Screen.height/2);
+	Rect window;
 	
 	void Start () {
+		window =  new Rect(Screen.width/2 - (Screen.width/1.2f)/2, Screen.height/2 - Screen.height/4, Screen.width/1.2f, Screen.height/2);
 	}
 	
 	void Shot () {
@@ -27,8 +28,10 @@ public class ScreenShot : MonoBehaviour {
 	void OnGUI () {
 		if (FBConnect.ok == true && popup == false && GUI.Button(new Rect (100, 100, 100, 100), "Share Photo")) {
 			popup = true;
-			// The window only draws once shot is set, so the capture runs 0.2 s later, before the
-			// popup itself appears on screen.
+			// The window only draws once shot is set, so the earlier shot is dropped and the capture
+			// runs 0.2 s later, before the popup itself appears on screen.
+			Destroy (shot);
+			shot = null;
 			Invoke ("Shot", 0.2f);
 		}
 		if (popup == true && shot != null) {
@@ -58,6 +61,7 @@ public class ScreenShot : MonoBehaviour {
 		tex.Apply ();
 
 		byte[] screenshot = shot.EncodeToPNG();
+		Destroy (tex);
 	 
 		var wwwForm = new WWWForm();
 		wwwForm.AddBinaryData("image", screenshot, "InteractiveConsole.png");

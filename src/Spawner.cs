@@ -85,7 +85,7 @@ public class Spawner : MonoBehaviour
             if(r == 0)
             {
                 //for loop process for object pooling
-                for(int i = 0; i < left.Count - 1; i++)
+                for(int i = 0; i < left.Count; i++)
                 {
                     if(!left[i].activeInHierarchy)
                     {
@@ -106,7 +106,7 @@ public class Spawner : MonoBehaviour
             if(r == 1)
             {
                 //for loop process for object pooling
-                for(int i = 0; i < right.Count - 1; i++)
+                for(int i = 0; i < right.Count; i++)
                 {
                     if(!right[i].activeInHierarchy)
                     {
@@ -128,7 +128,7 @@ public class Spawner : MonoBehaviour
             if(r >= 2 && r <= 9)
             {
                 //for loop process for object pooling
-                for(int i = 0; i < straight.Count - 1; i++)
+                for(int i = 0; i < straight.Count; i++)
                 {
                     if(!straight[i].activeInHierarchy)
                     {
@@ -149,7 +149,7 @@ public class Spawner : MonoBehaviour
             if(r == 10)
             {
                 //for loop process for object pooling
-                for(int i = 0; i < tunnel.Count - 1; i++)
+                for(int i = 0; i < tunnel.Count; i++)
                 {
                     if(!tunnel[i].activeInHierarchy)
                     {

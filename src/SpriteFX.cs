@@ -96,12 +96,18 @@ public class SpriteFX : MonoBehaviour
 		tk2dSprite[] componentsInChildren = rootGO.GetComponentsInChildren<tk2dSprite>(true);
 		foreach (tk2dSprite item in componentsInChildren)
 		{
-			objectGroup.allSpriteObjects.Add(item);
+			if (item != component)
+			{
+				objectGroup.allSpriteObjects.Add(item);
+			}
 		}
 		tk2dTextMesh[] componentsInChildren2 = rootGO.GetComponentsInChildren<tk2dTextMesh>(true);
 		foreach (tk2dTextMesh item2 in componentsInChildren2)
 		{
-			objectGroup.allTextObjects.Add(item2);
+			if (item2 != component2)
+			{
+				objectGroup.allTextObjects.Add(item2);
+			}
 		}
 		objectGroup.spriteObjectColors.Clear();
 		objectGroup.textObjectColors.Clear();
@@ -183,22 +189,34 @@ public class SpriteFX : MonoBehaviour
 			{
 				for (int j = 0; j < og.allSpriteObjects.Count; j++)
 				{
-					og.allSpriteObjects[j].color = Color.Lerp(new Color(og.spriteObjectColors[j].r, og.spriteObjectColors[j].g, og.spriteObjectColors[j].b, 0f), new Color(og.spriteObjectColors[j].r, og.spriteObjectColors[j].g, og.spriteObjectColors[j].b, 1f), 1f - spriteAlphaTimer / fadeFXTime);
+					if (og.allSpriteObjects[j] != null)
+					{
+						og.allSpriteObjects[j].color = Color.Lerp(new Color(og.spriteObjectColors[j].r, og.spriteObjectColors[j].g, og.spriteObjectColors[j].b, 0f), new Color(og.spriteObjectColors[j].r, og.spriteObjectColors[j].g, og.spriteObjectColors[j].b, 1f), 1f - spriteAlphaTimer / fadeFXTime);
+					}
 				}
 				for (int i = 0; i < og.allTextObjects.Count; i++)
 				{
-					og.allTextObjects[i].color = Color.Lerp(new Color(og.textObjectColors[i].r, og.textObjectColors[i].g, og.textObjectColors[i].b, 0f), new Color(og.textObjectColors[i].r, og.textObjectColors[i].g, og.textObjectColors[i].b, 1f), 1f - spriteAlphaTimer / fadeFXTime);
+					if (og.allTextObjects[i] != null)
+					{
+						og.allTextObjects[i].color = Color.Lerp(new Color(og.textObjectColors[i].r, og.textObjectColors[i].g, og.textObjectColors[i].b, 0f), new Color(og.textObjectColors[i].r, og.textObjectColors[i].g, og.textObjectColors[i].b, 1f), 1f - spriteAlphaTimer / fadeFXTime);
+					}
 				}
 			}
 			else
 			{
 				for (int l = 0; l < og.allSpriteObjects.Count; l++)
 				{
-					og.allSpriteObjects[l].color = Color.Lerp(new Color(og.spriteObjectColors[l].r, og.spriteObjectColors[l].g, og.spriteObjectColors[l].b, 1f), new Color(og.spriteObjectColors[l].r, og.spriteObjectColors[l].g, og.spriteObjectColors[l].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
+					if (og.allSpriteObjects[l] != null)
+					{
+						og.allSpriteObjects[l].color = Color.Lerp(new Color(og.spriteObjectColors[l].r, og.spriteObjectColors[l].g, og.spriteObjectColors[l].b, 1f), new Color(og.spriteObjectColors[l].r, og.spriteObjectColors[l].g, og.spriteObjectColors[l].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
+					}
 				}
 				for (int k = 0; k < og.allTextObjects.Count; k++)
 				{
-					og.allTextObjects[k].color = Color.Lerp(new Color(og.textObjectColors[k].r, og.textObjectColors[k].g, og.textObjectColors[k].b, 1f), new Color(og.textObjectColors[k].r, og.textObjectColors[k].g, og.textObjectColors[k].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
+					if (og.allTextObjects[k] != null)
+					{
+						og.allTextObjects[k].color = Color.Lerp(new Color(og.textObjectColors[k].r, og.textObjectColors[k].g, og.textObjectColors[k].b, 1f), new Color(og.textObjectColors[k].r, og.textObjectColors[k].g, og.textObjectColors[k].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
+					}
 				}
 			}
 			yield return null;
@@ -207,8 +225,8 @@ public class SpriteFX : MonoBehaviour
 		{
 			yield break;
 		}
-		// Objects are deactivated only after a fade-out. The null checks use Unity's overloaded
-		// ==, which skips objects destroyed during the fade.
+		// Objects are deactivated only after a fade-out. The null checks here and in the loop above
+		// use Unity's overloaded ==, which skips objects destroyed during the fade.
 		foreach (tk2dSprite tkspr3 in og.allSpriteObjects)
 		{
 			if (tkspr3 != null && tkspr3.gameObject != null)

@@ -3,16 +3,17 @@ using System.Text;
 using System.Collections;
 
 public class Stats : MonoBehaviour {
-    public string url = "http://203.0.113.10/dashboard/api/stats/highscore/";
-    public string dateNow = System.DateTime.Now.ToString("yyyy-MM-dd hh:mm:ss");
+    public string url = "https://203.0.113.10/dashboard/api/stats/highscore/";
+    public string apiUser = "USERNAME";
+    public string apiPassword = "PASSWORD";
+    public string dateNow = System.DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 
     public string data;
     public int a,b,c;
 
     // Use this for initialization
     void Start () {
-        // Builds a high-score form, but the request below passes null as the body, so only the
-        // headers are sent.
+        // Builds a high-score form and posts it with the headers.
         WWWForm form = new WWWForm();
 
         form.AddField("fb_id", "000000000000000");
@@ -24,9 +25,9 @@ public class Stats : MonoBehaviour {
         byte[] rawData = form.data;
 
         // HTTP Basic authorization: "Basic " plus the base64 of user:password.
-        header["Authorization"] = "Basic " + System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("USERNAME:PASSWORD"));
+        header["Authorization"] = "Basic " + System.Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(apiUser + ":" + apiPassword));
 
-        WWW www = new WWW(url, null, header);
+        WWW www = new WWW(url, rawData, header);
         StartCoroutine(WaitForRequest(www));
     }
 

@@ -67,21 +67,25 @@ namespace Tests
 			using Server server = Started();
 			using (World first = new World(server: server.Url)) {
 				ObscuredPrefs.SetInt("CoinsInWallet", 250);
-				ObscuredPrefs.SetInt("RIMS.2.bought", 1);
+				ObscuredPrefs.SetInt("RIMS.3.bought", 1);
 				Register(first);
 				Assert.True(first.WaitFor(() => server.Store.Get("1001")?.Parts.Count > 0, 10));
 			}
 			Player ana = server.Store.Get("1001");
 			Assert.Equal(250, ana.Coins);
-			Assert.Contains(ana.Parts, p => p.Type == "rims" && p.Id == 2);
+			Assert.Equal(new Part("rims", 3, 300), Assert.Single(ana.Parts));
 
+			// The total the server holds after each coins post: never this device's own coins alone.
+			var totals = new System.Collections.Generic.List<int?>();
+			server.Log = s => { if (s.Contains("/stats/coins/")) lock (totals) totals.Add(ana.Coins); };
 			using World second = new World(server: server.Url);
 			ObscuredPrefs.SetInt("CoinsInWallet", 40);
 			Register(second);
 			Assert.True(second.WaitFor(() => Panel() == "Sync Complete.", 10));
 			Assert.Equal(290, GameSettingsManager.instance.GetCoinCount());
-			Assert.True(CarPartManager.BoughtPart(EnumSelectedCarPart.RIMS, 2));
+			Assert.True(CarPartManager.BoughtPart(EnumSelectedCarPart.RIMS, 3));
 			Assert.Equal(290, ana.Coins);
+			lock (totals) Assert.All(totals, t => Assert.Equal(290, t));
 		}
 
 		[Fact]

@@ -37,6 +37,7 @@ namespace Tests
 		public void J10_CustomisePreviewCancelConfirmBack()
 		{
 			using World w = Garage();
+			Assert.Same(CarPartManager.instance, Object.FindObjectOfType<CarPartManager>());
 			Assert.Equal(new[] { 1, 1, 1, 1, 0 }, new[] { "bumper", "rear", "rims", "spoiler", "sideskirt" }.Select(Pref));
 			string starter = Stats(w);
 			Assert.Equal(Expected(), starter);
@@ -128,6 +129,8 @@ namespace Tests
 			Assert.Equal(CarPartManager.GetColorFromCarColor(EnumCarColor.GREEN), body.color);
 			// Four one-triangle parts fitted (shell, bumper, rear, spoiler); the fifteen hidden ones left out.
 			Assert.Equal(12, car.GetComponent<MeshFilter>().mesh.vertices.Length);
+			// In the car's own frame: each part's triangle spans (0,0,0), (1,0,0) and (0,1,0).
+			Assert.All(car.GetComponent<MeshFilter>().mesh.vertices, v => Assert.InRange(v.magnitude, 0f, 1.0001f));
 			Assert.True(car.gameObject.activeSelf);
 			Assert.Same(GameObject.Find("turntable").transform, car.transform.parent);
 			Assert.True(car.transform.localPosition == new Vector3(0, 0, -0.5f));

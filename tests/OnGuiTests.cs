@@ -41,6 +41,7 @@ namespace Tests
 			Assert.Contains("gui Button (0,0,1280,720): ", w.Show());
 			Assert.Contains("music: title", w.Show());
 			w.Do("gui 640 400", "wait 0.1");
+			Assert.Equal("rims1", Object.FindObjectOfType<RimUpdater>().renderer.material.mainTexture.name);
 			Assert.NotNull(Drawn("Button", "< garage"));
 			Assert.NotNull(Drawn("Button", "Start"));
 			Assert.Contains("music: garage", w.Show());
@@ -58,7 +59,7 @@ namespace Tests
 			w.Do("gui 900 675", "gui 1100 500", "gui 1000 30", "wait 0.1");
 			Assert.Equal("main menu", GameManagerMainMenu.state);
 			w.Do("gui 35 590", "gui 900 643", "gui 640 500", "wait 0.1");
-			Assert.Equal("rims1", Object.FindObjectOfType<RimUpdater>().renderer.material.mainTexture.name);
+			Assert.Equal("rims2", Object.FindObjectOfType<RimUpdater>().renderer.material.mainTexture.name);
 			w.Do("gui 1000 30", "gui 35 590", "gui 640 675", "gui 1100 500", "gui 1000 30", "gui 330 675");
 			Assert.Equal("1 2 1 2 1", Prefs("rear", "spoiler", "rims", "sidedecal", "sideskirt"));
 			w.Do("gui 330 675", "gui 1000 30", "wait 0.1");
@@ -79,7 +80,7 @@ namespace Tests
 			using var w = new World("NetTest", server.Url);
 			w.Do("fb 1001 Ana Cruz ana@example.com Manila", "wait 1.2");
 			Assert.Equal("FB.Init completed...", Area());
-			Assert.True(Served(log, "GET /dashboard/api/stats/highscore/ 400"));
+			Assert.True(Served(log, "POST /dashboard/api/stats/highscore/ 403"));
 			Assert.InRange(Object.FindObjectOfType<FPSDisplay>().lastFPS, 45, 55);
 			Assert.Contains("gui Label (0,620,100,100): " + Object.FindObjectOfType<FPSDisplay>().lastFPS + " FPS", w.Show());
 
@@ -120,6 +121,7 @@ namespace Tests
 			w.Do("fb 1001 Ana Cruz ana@example.com Manila", "gui 50 35", "wait 0.1");
 			Assert.NotNull(Drawn("Label", "Login was successful!"));
 			Assert.NotNull(Drawn("Window", "Register"));
+			Assert.NotNull(Drawn("Label", "ID: 1001asdf"));
 			Assert.Equal("title page", GameManagerMainMenu.state);
 			Assert.Equal("Ana\n1001\nana@example.com", Object.FindObjectOfType<FBConnect>().fbname);
 
@@ -134,6 +136,14 @@ namespace Tests
 			Assert.False(share.popup);
 			Assert.Null(Drawn("Window", "Share Photo"));
 			Assert.Equal(new byte[] { 137, 80, 78, 71 }, share.shot.EncodeToPNG().Take(4));
+
+			// Sharing again takes a new shot before the window shows, not the one from before.
+			Texture2D first = share.shot;
+			w.Do("gui 150 120");
+			Assert.Null(Drawn("Window", "Share Photo"));
+			w.Do("wait 0.3");
+			Assert.NotSame(first, share.shot);
+			Assert.NotNull(Drawn("Window", "Share Photo"));
 		}
 	}
 }

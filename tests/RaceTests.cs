@@ -55,6 +55,9 @@ namespace Tests
 		public void J3_RaceRunsFromCountdownToGameOver()
 		{
 			using World w = new World("gameplay", seed: 3);
+			// The needle turns from rest the short way, clockwise, towards the starting speed.
+			w.Do("wait 0.2");
+			Assert.InRange(GameObject.Find("speedNeedle").transform.localEulerAngles.z, 340f, 360f);
 			List<string> shown = new List<string>();
 			Assert.True(w.WaitFor(() => {
 				string s = new[] { "three", "two", "one", "go" }.FirstOrDefault(n => GameObject.Find("countdown/" + n) != null);
@@ -84,7 +87,7 @@ namespace Tests
 			Assert.Contains("text _GameManager/gameOver/km: " + km + "km", show);
 			Assert.Contains("text _GameManager/gameOver/coins: " + coins, show);
 			Assert.Contains("text _GameManager/gameOver/multiplier: " + multiplier + "x", show);
-			Assert.Contains("text _GameManager/gameOver/score: " + Mathf.Round((km + coins) * multiplier), show);
+			Assert.Contains("text _GameManager/gameOver/score: " + best, show);
 			Assert.Contains("text _GameManager/gameOver/best: " + best, show);
 			Assert.Contains("New best score!", show);
 			Assert.Equal(best.ToString(), Session.Pref("hScore"));
@@ -137,6 +140,8 @@ namespace Tests
 			SpriteFX fx = SpriteFX.instance;
 			GameObject a = new GameObject("a");
 			tk2dSprite sprite = a.AddComponent<tk2dSprite>();
+			fx.IncreaseSortLayer(a);
+			Assert.Equal(5, sprite.SortingOrder);
 			fx.FadeOut(0.5f, a);
 			w.Do("wait 1");
 			Assert.False(a.activeSelf);
@@ -172,7 +177,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void FinalScoreRoundsWhileRunningScoreTruncates()
+		public void FinalScoreTruncatesAsTheRunningScoreAndTheBest()
 		{
 			using World w = new World("gameplay");
 			w.Do("wait 10", "key Escape");
@@ -184,7 +189,7 @@ namespace Tests
 			GameManager.gas.Value = -1;
 			GameManager.slowDown = GameManager.speed.Value + 5;
 			w.Do("wait 0.1");
-			Assert.Contains("text _GameManager/gameOver/score: 261", w.Show());
+			Assert.Contains("text _GameManager/gameOver/score: 260", w.Show());
 			Assert.Equal("260", Session.Pref("hScore"));
 		}
 

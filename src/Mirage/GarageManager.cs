@@ -247,6 +247,7 @@ namespace Mirage
         }
         private void OnColorSelected(tk2dUIItem objectSelected)
         {
+            EnumCarColor previousCarColor = carColor;
             switch (objectSelected.gameObject.name)
             {
                 case "white":
@@ -305,6 +306,9 @@ namespace Mirage
                 case EnumSelectedCarPart.DECALS:
                 case EnumSelectedCarPart.SIDEDECAL:
                 case EnumSelectedCarPart.FRONTDECAL:
+                    // A decal colour is kept as the decal colour, and the body colour stays.
+                    decalcolor = carColor;
+                    carColor = previousCarColor;
                     ScaleSelectedItemFromArray(objectSelected, decalColors, 1.5f);
                     break;
             }

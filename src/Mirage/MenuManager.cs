@@ -63,6 +63,10 @@ namespace Mirage{
 			}
 		}
 		
+		void OnDestroy() {
+			InputManager.InputEvent -= OnInputEvent;
+		}
+		
 		void Update () {
 			switch (currentScene) {
 			case EnumCurrentScene.START:
@@ -94,13 +98,15 @@ namespace Mirage{
 				switch (inputEvt) {
 				case EnumInputEvents.Click:
 					
-					if(!messagePanel.active) {
+					if(messagePanel == null || !messagePanel.active) {
 						
 						ChangeScene(EnumCurrentScene.MAINMENU);
 						InputManager.instance.inputEnabled = false;
 						BGMPlayer.instance.PlayOneShot(onTapSound);
 
-						instance.messagePanel.HidePanel();
+						if(messagePanel != null) {
+							messagePanel.HidePanel();
+						}
 						SetBlinkerActive(false);
 					}
 

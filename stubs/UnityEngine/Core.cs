@@ -209,6 +209,16 @@ namespace UnityEngine
 				return _parent == null ? m : _parent.localToWorldMatrix * m;
 			}
 		}
+		public Matrix4x4 worldToLocalMatrix
+		{
+			get
+			{
+				var s = new Vector3(1 / localScale.x, 1 / localScale.y, 1 / localScale.z);
+				var m = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, s) * Matrix4x4.TRS(Vector3.zero, Quaternion.Inverse(localRotation), Vector3.one)
+					* Matrix4x4.TRS(localPosition * -1f, Quaternion.identity, Vector3.one);
+				return _parent == null ? m : m * _parent.worldToLocalMatrix;
+			}
+		}
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
