@@ -185,13 +185,18 @@ public class NetManager : MonoBehaviour
 		RedundantType<ObscuredInt>.OnFoundDirty += OnCheaterFound;
 	}
 
-	void onDestroy()
+	void OnDestroy()
 	{
 		// do not forget to stop detection at the end
 		ObscuredCheatingDetector.StopDetection();
 
 		// and in some situations you might want to manually Dispose all original cheating detector instances
 		ObscuredCheatingDetector.Dispose();
+
+		RedundantType<ObscuredFloat>.OnFoundDirty -= OnCheaterFound;
+		RedundantType<ObscuredBool>.OnFoundDirty -= OnCheaterFound;
+		RedundantType<ObscuredString>.OnFoundDirty -= OnCheaterFound;
+		RedundantType<ObscuredInt>.OnFoundDirty -= OnCheaterFound;
 	}
 
 	public void OnCheaterFound() {
