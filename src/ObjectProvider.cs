@@ -429,9 +429,8 @@ public class ObjectProvider : MonoBehaviour {
 
         if (name == "obstacle1")
         {
-            // The search stops one before the last entry, so the newest pooled instance is never
-            // reused here.
-            for (int i = 0; i < coneList.Count - 1; i++)
+            // The search takes the first idle pooled instance, the newest one included.
+            for (int i = 0; i < coneList.Count; i++)
             {
                 if (!coneList[i].activeInHierarchy)
                 {
@@ -449,7 +448,7 @@ public class ObjectProvider : MonoBehaviour {
         }
         if (name == "carObstacle")
         {
-            for (int i = 0; i < carList.Count - 1; i++)
+            for (int i = 0; i < carList.Count; i++)
             {
                 if (!carList[i].activeInHierarchy)
                 {
@@ -466,7 +465,7 @@ public class ObjectProvider : MonoBehaviour {
         }
         if (name == "hole")
         {
-            for (int i = 0; i < holeList.Count - 1; i++)
+            for (int i = 0; i < holeList.Count; i++)
             {
                 if (!holeList[i].activeInHierarchy)
                 {
@@ -483,7 +482,7 @@ public class ObjectProvider : MonoBehaviour {
         }
         if (name == "oil")
         {
-            for (int i = 0; i < oilList.Count - 1; i++)
+            for (int i = 0; i < oilList.Count; i++)
             {
                 if (!oilList[i].activeInHierarchy)
                 {
