@@ -34,7 +34,7 @@ namespace Tests
 		static Material Mat(string field) => (Material)SceneKit.GetField(Object.FindObjectOfType<Customizer>(), field);
 
 		[Fact]
-		public void J10_CustomisePreviewCancelConfirmBack()
+		public void CustomisePreviewCancelConfirmBack()
 		{
 			using World w = Garage();
 			Assert.Same(CarPartManager.instance, Object.FindObjectOfType<CarPartManager>());
@@ -80,7 +80,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J11_BuyPart()
+		public void BuyPart()
 		{
 			using Server server = new Server(Server.FreePort());
 			server.Start();
@@ -118,7 +118,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J16_CarModelMerged()
+		public void CarModelMerged()
 		{
 			using World w = new World("Garage");
 			MirageCombiner car = Object.FindObjectOfType<MirageCombiner>();

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-	/// <summary>The race (J3, J4), the presentation effects (J17) and the rules the race rests on.</summary>
+	/// <summary>The race, its controls, the presentation effects and the rules the race rests on.</summary>
 	public class RaceTests
 	{
 		static GameManager Manager => Object.FindObjectOfType<GameManager>();
@@ -52,7 +52,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J3_RaceRunsFromCountdownToGameOver()
+		public void RaceRunsFromCountdownToGameOver()
 		{
 			using World w = new World("gameplay", seed: 3);
 			// The needle turns from rest the short way, clockwise, towards the starting speed.
@@ -101,7 +101,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J4_PauseResumeAndRetry()
+		public void PauseResumeAndRetry()
 		{
 			using World w = new World("gameplay");
 			Assert.True(Race(w, () => GameManager.coinCount.Value > 0, 60));
@@ -134,7 +134,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J17_SpriteEffectsRunThroughTweens()
+		public void SpriteEffectsRunThroughTweens()
 		{
 			using World w = new World("Start");
 			SpriteFX fx = SpriteFX.instance;

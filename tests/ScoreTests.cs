@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace Tests
 {
-	/// <summary>Score upload and validation (J8), a score kept offline sent later, cheat detection (J12).</summary>
+	/// <summary>Score upload and validation, a score kept offline sent later, cheat detection.</summary>
 	public class ScoreTests
 	{
 		/// <summary>The player registered through the menu, then in the race.</summary>
@@ -61,7 +61,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J8_TheRaceScoreIsValidatedAndKeptByTheServer()
+		public void TheRaceScoreIsValidatedAndKeptByTheServer()
 		{
 			using Server server = AccountTests.Started();
 			using World w = Racing(server);
@@ -79,7 +79,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void J12_ATamperedValueFoundOnABoostFlagsThePlayerAndBlocksUploads()
+		public void ATamperedValueFoundOnABoostFlagsThePlayerAndBlocksUploads()
 		{
 			using Server server = AccountTests.Started();
 			using World w = Racing(server);
