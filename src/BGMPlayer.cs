@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// base.audio is the music source. The UI and SFX sources are separate child objects.
+/// audio is the music source. The UI and SFX sources are separate child objects.
 /// </summary>
 [RequireComponent(typeof(AudioSource))]
 public class BGMPlayer : MonoBehaviour
@@ -32,12 +32,12 @@ public class BGMPlayer : MonoBehaviour
 		{
 			if (_instance == null)
 			{
-				_instance = UnityEngine.Object.FindObjectOfType<BGMPlayer>();
+				_instance = FindObjectOfType<BGMPlayer>();
 				if (_instance == null)
 				{
 					_instance = new GameObject("BGM").AddComponent<BGMPlayer>();
 				}
-				UnityEngine.Object.DontDestroyOnLoad(_instance.gameObject);
+				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;
 		}
@@ -48,11 +48,11 @@ public class BGMPlayer : MonoBehaviour
 		if (_instance == null)
 		{
 			_instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(this);
+			DontDestroyOnLoad(this);
 		}
 		else if (this != _instance)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
@@ -79,17 +79,17 @@ public class BGMPlayer : MonoBehaviour
 	{
 		if (!uiAudio)
 		{
-			GameObject gameObject = new GameObject("uiAudio");
-			gameObject.transform.parent = base.transform;
-			uiAudio = gameObject.AddComponent<AudioSource>();
-			UnityEngine.Object.DontDestroyOnLoad(uiAudio.gameObject);
+			GameObject uiAudioObject = new GameObject("uiAudio");
+			uiAudioObject.transform.parent = transform;
+			uiAudio = uiAudioObject.AddComponent<AudioSource>();
+			DontDestroyOnLoad(uiAudio.gameObject);
 		}
 		if (!sfxAudio)
 		{
-			GameObject gameObject2 = new GameObject("sfxAudio");
-			gameObject2.transform.parent = base.transform;
-			sfxAudio = gameObject2.AddComponent<AudioSource>();
-			UnityEngine.Object.DontDestroyOnLoad(sfxAudio.gameObject);
+			GameObject sfxAudioObject = new GameObject("sfxAudio");
+			sfxAudioObject.transform.parent = transform;
+			sfxAudio = sfxAudioObject.AddComponent<AudioSource>();
+			DontDestroyOnLoad(sfxAudio.gameObject);
 		}
 		instance.UpdateMuting();
 	}
@@ -97,9 +97,9 @@ public class BGMPlayer : MonoBehaviour
 	private void UpdateSong()
 	{
 		Init();
-		base.audio.loop = true;
-		base.audio.playOnAwake = true;
-		base.audio.volume = 0.5f;
+		audio.loop = true;
+		audio.playOnAwake = true;
+		audio.volume = 0.5f;
 		switch (Mirage.MenuManager.instance.GetScene())
 		{
 		case Mirage.EnumCurrentScene.MAINMENU:
@@ -119,10 +119,10 @@ public class BGMPlayer : MonoBehaviour
 	/// </summary>
 	public void ChangeClip(AudioClip clip)
 	{
-		if (base.audio.clip == null || !clip.Equals(base.audio.clip))
+		if (audio.clip == null || !clip.Equals(audio.clip))
 		{
-			base.audio.clip = clip;
-			base.audio.Play();
+			audio.clip = clip;
+			audio.Play();
 		}
 	}
 
@@ -130,10 +130,10 @@ public class BGMPlayer : MonoBehaviour
 	{
 		if (!uiAudio)
 		{
-			GameObject gameObject = (GameObject)Object.Instantiate(new GameObject());
-			gameObject.transform.parent = base.transform;
-			uiAudio = gameObject.AddComponent<AudioSource>();
-			UnityEngine.Object.DontDestroyOnLoad(uiAudio.gameObject);
+			GameObject uiAudioObject = (GameObject)Instantiate(new GameObject());
+			uiAudioObject.transform.parent = transform;
+			uiAudio = uiAudioObject.AddComponent<AudioSource>();
+			DontDestroyOnLoad(uiAudio.gameObject);
 		}
 		uiAudio.PlayOneShot(sfx);
 	}
@@ -142,10 +142,10 @@ public class BGMPlayer : MonoBehaviour
 	{
 		if (!sfxAudio)
 		{
-			GameObject gameObject = (GameObject)Object.Instantiate(new GameObject());
-			gameObject.transform.parent = base.transform;
-			sfxAudio = gameObject.AddComponent<AudioSource>();
-			UnityEngine.Object.DontDestroyOnLoad(sfxAudio.gameObject);
+			GameObject sfxAudioObject = (GameObject)Instantiate(new GameObject());
+			sfxAudioObject.transform.parent = transform;
+			sfxAudio = sfxAudioObject.AddComponent<AudioSource>();
+			DontDestroyOnLoad(sfxAudio.gameObject);
 		}
 		sfxAudio.PlayOneShot(sfx);
 	}
@@ -156,24 +156,24 @@ public class BGMPlayer : MonoBehaviour
 	/// </summary>
 	public void UpdateMuting()
 	{
-		AudioSource[] array = UnityEngine.Object.FindObjectsOfType<AudioSource>();
-		for (int i = 0; i < array.Length; i++)
+		AudioSource[] sources = FindObjectsOfType<AudioSource>();
+		for (int i = 0; i < sources.Length; i++)
 		{
 			// Car sources, the music and sfxAudio are excluded here. uiAudio and every other
 			// source follow the SFX setting.
-			if (!array[i].GetComponent<MoveCar>() && !array[i].Equals(base.audio) && !array[i].Equals(sfxAudio))
+			if (!sources[i].GetComponent<MoveCar>() && !sources[i].Equals(audio) && !sources[i].Equals(sfxAudio))
 			{
-				array[i].mute = Mirage.GameSettingsManager.instance.GetSFXMuted();
+				sources[i].mute = Mirage.GameSettingsManager.instance.GetSFXMuted();
 			}
 		}
-		if ((bool)sfxAudio)
+		if (sfxAudio)
 		{
 			// sfxAudio is also silenced while time is paused.
 			sfxAudio.mute = (Mirage.GameSettingsManager.instance.GetSFXMuted() || Time.timeScale == 0f);
 		}
-		if ((bool)base.audio)
+		if (audio)
 		{
-			base.audio.mute = Mirage.GameSettingsManager.instance.GetBGMMuted();
+			audio.mute = Mirage.GameSettingsManager.instance.GetBGMMuted();
 		}
 	}
 }

@@ -37,14 +37,14 @@ public class SpriteFX : MonoBehaviour
 		{
 			if (!_instance)
 			{
-				_instance = UnityEngine.Object.FindObjectOfType(typeof(SpriteFX)) as SpriteFX;
+				_instance = FindObjectOfType(typeof(SpriteFX)) as SpriteFX;
 			}
 			if (!_instance)
 			{
-				GameObject gameObject = new GameObject("_SpriteFX");
-				_instance = gameObject.AddComponent<SpriteFX>();
+				GameObject spriteFXObject = new GameObject("_SpriteFX");
+				_instance = spriteFXObject.AddComponent<SpriteFX>();
 			}
-			UnityEngine.Object.DontDestroyOnLoad(_instance.gameObject);
+			DontDestroyOnLoad(_instance.gameObject);
 			return _instance;
 		}
 	}
@@ -58,11 +58,11 @@ public class SpriteFX : MonoBehaviour
 		if (_instance == null)
 		{
 			_instance = this;
-			UnityEngine.Object.DontDestroyOnLoad(this);
+			DontDestroyOnLoad(this);
 		}
 		else if (this != _instance)
 		{
-			UnityEngine.Object.Destroy(base.gameObject);
+			Destroy(gameObject);
 		}
 	}
 
@@ -76,48 +76,46 @@ public class SpriteFX : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Colors are captured index-aligned with the object lists, and Fade relies on index j meaning
+	/// Colors are captured index-aligned with the object lists, and Fade relies on index i meaning
 	/// the same object in both. Inactive children are included so FadeIn can reach hidden objects
 	/// and reactivate them.
 	/// </summary>
 	private ObjectGroup GetAllFXObjects(GameObject rootGO)
 	{
 		ObjectGroup objectGroup = new ObjectGroup();
-		tk2dSprite component = rootGO.GetComponent<tk2dSprite>();
-		if (component != null)
+		tk2dSprite rootSprite = rootGO.GetComponent<tk2dSprite>();
+		if (rootSprite != null)
 		{
-			objectGroup.allSpriteObjects.Add(component);
+			objectGroup.allSpriteObjects.Add(rootSprite);
 		}
-		tk2dTextMesh component2 = rootGO.GetComponent<tk2dTextMesh>();
-		if (component2 != null)
+		tk2dTextMesh rootTextMesh = rootGO.GetComponent<tk2dTextMesh>();
+		if (rootTextMesh != null)
 		{
-			objectGroup.allTextObjects.Add(component2);
+			objectGroup.allTextObjects.Add(rootTextMesh);
 		}
-		tk2dSprite[] componentsInChildren = rootGO.GetComponentsInChildren<tk2dSprite>(true);
-		foreach (tk2dSprite item in componentsInChildren)
+		foreach (tk2dSprite sprite in rootGO.GetComponentsInChildren<tk2dSprite>(true))
 		{
-			if (item != component)
+			if (sprite != rootSprite)
 			{
-				objectGroup.allSpriteObjects.Add(item);
+				objectGroup.allSpriteObjects.Add(sprite);
 			}
 		}
-		tk2dTextMesh[] componentsInChildren2 = rootGO.GetComponentsInChildren<tk2dTextMesh>(true);
-		foreach (tk2dTextMesh item2 in componentsInChildren2)
+		foreach (tk2dTextMesh textMesh in rootGO.GetComponentsInChildren<tk2dTextMesh>(true))
 		{
-			if (item2 != component2)
+			if (textMesh != rootTextMesh)
 			{
-				objectGroup.allTextObjects.Add(item2);
+				objectGroup.allTextObjects.Add(textMesh);
 			}
 		}
 		objectGroup.spriteObjectColors.Clear();
 		objectGroup.textObjectColors.Clear();
-		for (int k = 0; k < objectGroup.allSpriteObjects.Count; k++)
+		for (int i = 0; i < objectGroup.allSpriteObjects.Count; i++)
 		{
-			objectGroup.spriteObjectColors.Add(objectGroup.allSpriteObjects[k].color);
+			objectGroup.spriteObjectColors.Add(objectGroup.allSpriteObjects[i].color);
 		}
-		for (int l = 0; l < objectGroup.allTextObjects.Count; l++)
+		for (int i = 0; i < objectGroup.allTextObjects.Count; i++)
 		{
-			objectGroup.textObjectColors.Add(objectGroup.allTextObjects[l].color);
+			objectGroup.textObjectColors.Add(objectGroup.allTextObjects[i].color);
 		}
 		return objectGroup;
 	}
@@ -127,10 +125,9 @@ public class SpriteFX : MonoBehaviour
 	/// </summary>
 	public void IncreaseSortLayer(GameObject obj)
 	{
-		ObjectGroup allFXObjects = GetAllFXObjects(obj);
-		foreach (tk2dSprite allSpriteObject in allFXObjects.allSpriteObjects)
+		foreach (tk2dSprite sprite in GetAllFXObjects(obj).allSpriteObjects)
 		{
-			allSpriteObject.SortingOrder += 5;
+			sprite.SortingOrder += 5;
 		}
 	}
 
@@ -168,13 +165,13 @@ public class SpriteFX : MonoBehaviour
 		ObjectGroup og = GetAllFXObjects(rootObject);
 		if (fadeIn)
 		{
-			foreach (tk2dSprite tkspr2 in og.allSpriteObjects)
+			foreach (tk2dSprite sprite in og.allSpriteObjects)
 			{
-				tkspr2.gameObject.SetActive(true);
+				sprite.gameObject.SetActive(true);
 			}
-			foreach (tk2dTextMesh tkspr in og.allTextObjects)
+			foreach (tk2dTextMesh textMesh in og.allTextObjects)
 			{
-				tkspr.gameObject.SetActive(true);
+				textMesh.gameObject.SetActive(true);
 			}
 		}
 		float fadeTimer = Time.time;
@@ -187,11 +184,11 @@ public class SpriteFX : MonoBehaviour
 			spriteAlphaTimer -= Time.deltaTime;
 			if (fadeIn)
 			{
-				for (int j = 0; j < og.allSpriteObjects.Count; j++)
+				for (int i = 0; i < og.allSpriteObjects.Count; i++)
 				{
-					if (og.allSpriteObjects[j] != null)
+					if (og.allSpriteObjects[i] != null)
 					{
-						og.allSpriteObjects[j].color = Color.Lerp(new Color(og.spriteObjectColors[j].r, og.spriteObjectColors[j].g, og.spriteObjectColors[j].b, 0f), new Color(og.spriteObjectColors[j].r, og.spriteObjectColors[j].g, og.spriteObjectColors[j].b, 1f), 1f - spriteAlphaTimer / fadeFXTime);
+						og.allSpriteObjects[i].color = Color.Lerp(new Color(og.spriteObjectColors[i].r, og.spriteObjectColors[i].g, og.spriteObjectColors[i].b, 0f), new Color(og.spriteObjectColors[i].r, og.spriteObjectColors[i].g, og.spriteObjectColors[i].b, 1f), 1f - spriteAlphaTimer / fadeFXTime);
 					}
 				}
 				for (int i = 0; i < og.allTextObjects.Count; i++)
@@ -204,18 +201,18 @@ public class SpriteFX : MonoBehaviour
 			}
 			else
 			{
-				for (int l = 0; l < og.allSpriteObjects.Count; l++)
+				for (int i = 0; i < og.allSpriteObjects.Count; i++)
 				{
-					if (og.allSpriteObjects[l] != null)
+					if (og.allSpriteObjects[i] != null)
 					{
-						og.allSpriteObjects[l].color = Color.Lerp(new Color(og.spriteObjectColors[l].r, og.spriteObjectColors[l].g, og.spriteObjectColors[l].b, 1f), new Color(og.spriteObjectColors[l].r, og.spriteObjectColors[l].g, og.spriteObjectColors[l].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
+						og.allSpriteObjects[i].color = Color.Lerp(new Color(og.spriteObjectColors[i].r, og.spriteObjectColors[i].g, og.spriteObjectColors[i].b, 1f), new Color(og.spriteObjectColors[i].r, og.spriteObjectColors[i].g, og.spriteObjectColors[i].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
 					}
 				}
-				for (int k = 0; k < og.allTextObjects.Count; k++)
+				for (int i = 0; i < og.allTextObjects.Count; i++)
 				{
-					if (og.allTextObjects[k] != null)
+					if (og.allTextObjects[i] != null)
 					{
-						og.allTextObjects[k].color = Color.Lerp(new Color(og.textObjectColors[k].r, og.textObjectColors[k].g, og.textObjectColors[k].b, 1f), new Color(og.textObjectColors[k].r, og.textObjectColors[k].g, og.textObjectColors[k].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
+						og.allTextObjects[i].color = Color.Lerp(new Color(og.textObjectColors[i].r, og.textObjectColors[i].g, og.textObjectColors[i].b, 1f), new Color(og.textObjectColors[i].r, og.textObjectColors[i].g, og.textObjectColors[i].b, 0f), 1f - spriteAlphaTimer / fadeFXTime);
 					}
 				}
 			}
@@ -227,18 +224,18 @@ public class SpriteFX : MonoBehaviour
 		}
 		// Objects are deactivated only after a fade-out. The null checks here and in the loop above
 		// use Unity's overloaded ==, which skips objects destroyed during the fade.
-		foreach (tk2dSprite tkspr3 in og.allSpriteObjects)
+		foreach (tk2dSprite sprite in og.allSpriteObjects)
 		{
-			if (tkspr3 != null && tkspr3.gameObject != null)
+			if (sprite != null && sprite.gameObject != null)
 			{
-				tkspr3.gameObject.SetActive(false);
+				sprite.gameObject.SetActive(false);
 			}
 		}
-		foreach (tk2dTextMesh tkspr2 in og.allTextObjects)
+		foreach (tk2dTextMesh textMesh in og.allTextObjects)
 		{
-			if (tkspr2 != null && tkspr2.gameObject != null)
+			if (textMesh != null && textMesh.gameObject != null)
 			{
-				tkspr2.gameObject.SetActive(false);
+				textMesh.gameObject.SetActive(false);
 			}
 		}
 	}
@@ -389,15 +386,14 @@ public class SpriteFX : MonoBehaviour
 	private IEnumerator CreateGridList(List<GameObject> objList, Transform centerPoint, int columns, float xSpacing, float xOffset, float ySpacing, float yOffset, bool animate)
 	{
 		List<Vector3> posList = new List<Vector3>();
-		for (int j = 0; j < objList.Count; j++)
+		for (int i = 0; i < objList.Count; i++)
 		{
-			Vector3 zero = Vector3.zero;
-			zero = centerPoint.position;
+			Vector3 position = centerPoint.position;
 			// columns must be positive, and the divisions are integer ones. Example with 5
 			// objects, 3 columns, spacing 2 and offset 0: row 0 x = -3, -1, 1; row 1 has 2 items,
 			// so x = -2, 0. There are 2 rows, giving y = -2 and 0.
-			zero += new Vector3((float)(j % columns) * xSpacing - xSpacing * (float)((objList.Count - j / columns * columns >= columns) ? columns : (objList.Count - j / columns * columns)) / 2f + xOffset, (float)(j / columns) * ySpacing - ySpacing * (float)((objList.Count - 1) / columns + 1) / 2f + yOffset, 0f);
-			posList.Add(zero);
+			position += new Vector3((i % columns) * xSpacing - xSpacing * ((objList.Count - i / columns * columns >= columns) ? columns : (objList.Count - i / columns * columns)) / 2f + xOffset, (i / columns) * ySpacing - ySpacing * ((objList.Count - 1) / columns + 1) / 2f + yOffset, 0f);
+			posList.Add(position);
 		}
 		for (int i = 0; i < objList.Count; i++)
 		{
@@ -413,10 +409,10 @@ public class SpriteFX : MonoBehaviour
 		// The 1 s pause outlasts the 0.5 s moves, so reparenting happens after they finish.
 		// Setting transform.parent keeps world position.
 		yield return new WaitForSeconds(1f);
-		for (int k = 0; k < objList.Count; k++)
+		for (int i = 0; i < objList.Count; i++)
 		{
-			ScaleTo(objList[k], new Vector3(1f, 1f, 1f), 1f, iTween.EaseType.linear);
-			objList[k].transform.parent = centerPoint;
+			ScaleTo(objList[i], new Vector3(1f, 1f, 1f), 1f, iTween.EaseType.linear);
+			objList[i].transform.parent = centerPoint;
 		}
 	}
 
