@@ -97,8 +97,8 @@ public class DoubleCoin : MonoBehaviour {
 					this.gameObject.AddComponent<AudioSource>();
 				}
 
-				GameManager gm = GameObject.FindObjectOfType<GameManager>();
-				gm.DoubleCoinPowerUp(20);
+				GameManager gameManager = GameObject.FindObjectOfType<GameManager>();
+				gameManager.DoubleCoinPowerUp(20);
 
 				BGMPlayer.instance.PlayOneShotSFX(clip);
 

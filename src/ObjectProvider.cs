@@ -82,29 +82,29 @@ public class ObjectProvider : MonoBehaviour {
         gm = GameObject.Find("_GameManager").gameObject;
 
         // Each pool starts with three inactive instances per obstacle type.
-        ObscuredInt ar = 3;
+        ObscuredInt poolSize = 3;
 
-        Debug.Log("GenerateObstacles: " + ar);
+        Debug.Log("GenerateObstacles: " + poolSize);
         
-        for (int k = 0; k < ar; k++)
+        for (int i = 0; i < poolSize; i++)
         {
-            Debug.Log("GenerateObstacles[" + k + "]");
+            Debug.Log("GenerateObstacles[" + i + "]");
 
             GameObject cloned = (GameObject)GameObject.Instantiate(coneCloner);
             coneList.Add(cloned);
-            coneList[k].SetActive(false);
+            coneList[i].SetActive(false);
             
             cloned = (GameObject)GameObject.Instantiate(oilCloner);
             oilList.Add(cloned);
-            oilList[k].SetActive(false);
+            oilList[i].SetActive(false);
 
             cloned = (GameObject)GameObject.Instantiate(carCloner);
             carList.Add(cloned);
-            carList[k].SetActive(false);
+            carList[i].SetActive(false);
 
             cloned = (GameObject)GameObject.Instantiate(holeCloner);
             holeList.Add(cloned);
-            holeList[k].SetActive(false);
+            holeList[i].SetActive(false);
         }
 	}
     
@@ -186,14 +186,14 @@ public class ObjectProvider : MonoBehaviour {
             {
                 case 1:
                     {
-                        ObscuredString om = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        ObscuredString obstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
                         // Cones go down along the whole trail of recorded positions, making a
                         // line; other types are placed once at the spawner.
-                        if (om == "obstacle1")
+                        if (obstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
-                                obstace1 = CreateObstacle(om);
+                                obstace1 = CreateObstacle(obstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(-1, 0, 0);
@@ -202,7 +202,7 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace1 = CreateObstacle(om);
+                            obstace1 = CreateObstacle(obstacleName);
                             obstace1.transform.position = transform.TransformPoint(-1, 0, 0);
                             obstace1.transform.rotation = transform.rotation;
                             obstace1.transform.name = "obstacle1";
@@ -210,13 +210,13 @@ public class ObjectProvider : MonoBehaviour {
                     } break;
                 case 2:
                     {
-                        ObscuredString om = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (om == "obstacle1")
+                        ObscuredString obstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (obstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
 
-                                obstace1 = CreateObstacle(om);
+                                obstace1 = CreateObstacle(obstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(0, 0, 0);
@@ -225,7 +225,7 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace1 = CreateObstacle(om);
+                            obstace1 = CreateObstacle(obstacleName);
                             obstace1.transform.position = transform.TransformPoint(0, 0, 0);
                             obstace1.transform.rotation = transform.rotation;
                             obstace1.transform.name = "obstacle2";
@@ -233,13 +233,13 @@ public class ObjectProvider : MonoBehaviour {
                     } break;
                 case 3:
                     {
-                        ObscuredString om = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (om == "obstacle1")
+                        ObscuredString obstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (obstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
 
-                                obstace1 = CreateObstacle(om);
+                                obstace1 = CreateObstacle(obstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(1, 0, 0);
@@ -248,7 +248,7 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace1 = CreateObstacle(om);
+                            obstace1 = CreateObstacle(obstacleName);
                             obstace1.transform.position = transform.TransformPoint(1, 0, 0);
                             obstace1.transform.rotation = transform.rotation;
                             obstace1.transform.name = "obstacle3";
@@ -256,13 +256,13 @@ public class ObjectProvider : MonoBehaviour {
                     } break;
                 case 4:
                     {
-                        ObscuredString om = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (om == "obstacle1")
+                        ObscuredString obstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (obstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
 
-                                obstace1 = CreateObstacle(om);
+                                obstace1 = CreateObstacle(obstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(-1, 0, 0);
@@ -271,18 +271,18 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace1 = CreateObstacle(om);
+                            obstace1 = CreateObstacle(obstacleName);
                             obstace1.transform.position = transform.TransformPoint(-1, 0, 0);
                             obstace1.transform.rotation = transform.rotation;
                             obstace1.transform.name = "obstacle4";
                         }
 
-                        ObscuredString oy = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (oy == "obstacle1")
+                        ObscuredString secondObstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (secondObstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
-                                obstace1 = CreateObstacle(oy);
+                                obstace1 = CreateObstacle(secondObstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(0, 0, 0);
@@ -291,7 +291,7 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace2 = CreateObstacle(oy);
+                            obstace2 = CreateObstacle(secondObstacleName);
                             obstace2.transform.position = transform.TransformPoint(0, 0, 0);
                             obstace2.transform.rotation = transform.rotation;
                             obstace2.transform.name = "obstacle4";
@@ -299,12 +299,12 @@ public class ObjectProvider : MonoBehaviour {
                     } break;
                 case 5:
                     {
-                        ObscuredString oq = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (oq == "obstacle1")
+                        ObscuredString obstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (obstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
-                                obstace1 = CreateObstacle(oq);
+                                obstace1 = CreateObstacle(obstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(0, 0, 0);
@@ -313,18 +313,18 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace1 = CreateObstacle(oq);
+                            obstace1 = CreateObstacle(obstacleName);
                             obstace1.transform.position = transform.TransformPoint(0, 0, 0);
                             obstace1.transform.rotation = transform.rotation;
                             obstace1.transform.name = "obstacle5";
                         }
 
-                        ObscuredString ow = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (ow == "obstacle1")
+                        ObscuredString secondObstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (secondObstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
-                                obstace1 = CreateObstacle(ow);
+                                obstace1 = CreateObstacle(secondObstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(1, 0, 0);
@@ -333,7 +333,7 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace2 = CreateObstacle(ow);
+                            obstace2 = CreateObstacle(secondObstacleName);
                             obstace2.transform.position = transform.TransformPoint(1, 0, 0);
                             obstace2.transform.rotation = transform.rotation;
                             obstace2.transform.name = "obstacle5";
@@ -341,12 +341,12 @@ public class ObjectProvider : MonoBehaviour {
                     } break;
                 case 6:
                     {
-                        ObscuredString oe = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (oe == "obstacle1")
+                        ObscuredString obstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (obstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
-                                obstace1 = CreateObstacle(oe);
+                                obstace1 = CreateObstacle(obstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(-1, 0, 0);
@@ -355,18 +355,18 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace1 = CreateObstacle(oe);
+                            obstace1 = CreateObstacle(obstacleName);
                             obstace1.transform.position = transform.TransformPoint(-1, 0, 0);
                             obstace1.transform.rotation = transform.rotation;
                             obstace1.transform.name = "obstacle6";
                         }
 
-                        ObscuredString ot = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
-                        if (ot == "obstacle1")
+                        ObscuredString secondObstacleName = obstacle[UnityEngine.Random.Range(0, obstacle.Length)];
+                        if (secondObstacleName == "obstacle1")
                         {
                             for (int i = 0; i < mulitiObstacle.Length; i++)
                             {
-                                obstace1 = CreateObstacle(ot);
+                                obstace1 = CreateObstacle(secondObstacleName);
                                 obstace1.transform.position = mulitiObstacle[i];
                                 obstace1.transform.rotation = transform.rotation;
                                 obstace1.transform.Translate(1, 0, 0);
@@ -375,7 +375,7 @@ public class ObjectProvider : MonoBehaviour {
                         }
                         else
                         {
-                            obstace2 = CreateObstacle(ot);
+                            obstace2 = CreateObstacle(secondObstacleName);
                             obstace2.transform.position = transform.TransformPoint(1, 0, 0);
                             obstace2.transform.rotation = transform.rotation;
                             obstace2.transform.name = "obstacle6";
