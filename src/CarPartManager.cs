@@ -111,7 +111,7 @@ public class CarPartManager : MonoBehaviour {
 		CarPart [] parts = new CarPart [0];
 		
 		//check for array needed
-		ObscuredInt index = (ObscuredInt)((int)partID - 1);
+		ObscuredInt index = (int)partID - 1;
 
 		//get array
 		switch (type) {
@@ -151,7 +151,7 @@ public class CarPartManager : MonoBehaviour {
 		case EnumSelectedCarPart.SPOILERS:
 			// Clamping here makes ID 0 and ID 1 both return the first part, so these five types
 			// always resolve to a real part.
-			index = (ObscuredInt)Mathf.Max(0,(int)index);
+			index = Mathf.Max(0,(int)index);
 			break;
 		}
 
@@ -311,7 +311,7 @@ public class CarPartManager : MonoBehaviour {
 		case EnumSelectedCarPart.SPOILERS:
 			// Bumpers, rims and spoilers are never stored below 1, so an equipped slot for them
 			// always holds a real part. Skirts and decals can be stored as 0.
-			indexAdjustedPartID = (ObscuredInt)Mathf.Max(1,(int)indexAdjustedPartID);
+			indexAdjustedPartID = Mathf.Max(1,(int)indexAdjustedPartID);
 			break;
 		}
 		switch (partType) {
@@ -354,8 +354,8 @@ public class CarPartManager : MonoBehaviour {
 	/// </summary>
 	public static void TryInitializeCarColor(){
 		if (!CarColorInitialized) {
-			instance.SetPartColor(EnumSelectedCarPart.PAINT, 3);
-			instance.SetPartColor(EnumSelectedCarPart.DECALS, 7);
+			instance.SetPartColor(EnumSelectedCarPart.PAINT, (int)EnumCarColor.GREEN);
+			instance.SetPartColor(EnumSelectedCarPart.DECALS, (int)EnumCarColor.BLACK);
 			CarColorInitialized = true;
 		}
 	}
@@ -443,7 +443,7 @@ public class CarPartManager : MonoBehaviour {
 		case EnumSelectedCarPart.PAINT:
 			// The color index is stored again under the same key SetPartColor used, with the
 			// resolved RGB floats next to it.
-			ObscuredPrefs.SetInt(CarPartPrefs[EnumSelectedCarPart.PAINT],(int)(ObscuredInt)((int)color));
+			ObscuredPrefs.SetInt(CarPartPrefs[EnumSelectedCarPart.PAINT],(int)color);
 			ObscuredPrefs.SetFloat("BodyR",(float)r); 
 			ObscuredPrefs.SetFloat("BodyG",(float)g); 
 			ObscuredPrefs.SetFloat("BodyB",(float)b);
@@ -451,7 +451,7 @@ public class CarPartManager : MonoBehaviour {
 		case EnumSelectedCarPart.DECALS:
 		case EnumSelectedCarPart.SIDEDECAL:
 		case EnumSelectedCarPart.FRONTDECAL:
-			ObscuredPrefs.SetInt(CarPartPrefs[EnumSelectedCarPart.DECALS],(int)(ObscuredInt)((int)color));
+			ObscuredPrefs.SetInt(CarPartPrefs[EnumSelectedCarPart.DECALS],(int)color);
 			ObscuredPrefs.SetFloat("DecalR",(float)r); 
 			ObscuredPrefs.SetFloat("DecalG",(float)g); 
 			ObscuredPrefs.SetFloat("DecalB",(float)b);
