@@ -55,7 +55,7 @@ public class CoinProviderModifier : MonoBehaviour {
         interpolateValue = Mathf.Min(1, Mathf.Max(0, ((float)GameManager.distance.GameValue - (float)distanceModifierStart) / ((float)distanceModifierEnd - (float)distanceModifierStart)));
             // Triangle shape: 0 at both ends and 1 at the midpoint, so 0.25 maps to 0.5.
             subInterpolateValue = 1 - Mathf.Abs(interpolateValue - 0.5f) * 2f;
-            coinProvider.SetModifier(Mathf.Lerp((float)modifierAmountStart, (float)modifierAmountEnd, subInterpolateValue));
+            coinProvider.SetModifier(Mathf.Lerp(modifierAmountStart, modifierAmountEnd, subInterpolateValue));
 
         
  }

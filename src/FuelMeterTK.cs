@@ -11,7 +11,7 @@ public class FuelMeterTK : MonoBehaviour {
 	void Update() {
 		CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat percentRemaining = GameManager.gas.UIValue * 0.01f;
 		// Mathf.Lerp clamps t to 0..1, so fuel outside 0–100 pins the needle at an end angle.
-		transform.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp((float)fuelZeroRotation, (float)fuelFullRotation, percentRemaining));
+		transform.localRotation = Quaternion.Euler(0, 0, Mathf.Lerp(fuelZeroRotation, fuelFullRotation, percentRemaining));
 		
     }
 }

@@ -212,7 +212,7 @@ public class GameManager : MonoBehaviour
             {
                 UpdateGame();
 
-                if (Input.GetKeyDown((KeyCode.Escape)))
+                if (Input.GetKeyDown(KeyCode.Escape))
                 {
                     OnBackButton();
                 }

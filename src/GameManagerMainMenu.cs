@@ -64,10 +64,10 @@ public class GameManagerMainMenu : MonoBehaviour {
             cameraPosition = new Vector3(0, 2.89f, -5.22f);
             // Backdrop scale follows camera distance, so it grows as the camera moves away.
             ObscuredFloat _distance = Vector3.Distance(bg.transform.position, cam.transform.position)/1.3f;
-            // Integer division happens before the float cast: a 1920x1080 screen gives 12 and 6,
+            // Integer division happens before the float conversion: a 1920x1080 screen gives 12 and 6,
             // and any side under 160 pixels gives 0 and flattens that axis.
-            ObscuredFloat _width = (float)(Screen.width/160);
-            ObscuredFloat _height = (float)(Screen.height/160);
+            ObscuredFloat _width = Screen.width/160;
+            ObscuredFloat _height = Screen.height/160;
             // With distance 13 (10 after /1.3) on 1920x1080 the scale is (12, 10, 6).
             bg.transform.localScale = new Vector3((float)_distance * ((float)_width*0.1f), (float)_distance, (float)_distance * ((float)_height*0.1f));
             if (bgm.transform.GetComponent<AudioSource>().audio.clip != garage) {

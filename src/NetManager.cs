@@ -214,7 +214,7 @@ public class NetManager : MonoBehaviour
 	}
 
 	void Enqueue(NetRequest request){
-		requests.Enqueue(request as NetRequest);
+		requests.Enqueue(request);
 		if(Debug.isDebugBuild) {
 			Debug.Log("NetManager::Enqueue::" + request.ToString() + " Count: " + requests.Count);
 		}
@@ -556,7 +556,7 @@ public class NetManager : MonoBehaviour
 		WWWForm form = new WWWForm();
 		string hashStr = string.Empty;
 
-		NetRequest currentRequest = (NetRequest) Peek();
+		NetRequest currentRequest = Peek();
 
 		switch (currentRequest.currentNetCall) {
 			case NetCall.Register:
@@ -601,7 +601,7 @@ public class NetManager : MonoBehaviour
 			case NetCall.PostCoins:
 				apiName = API + "/api/stats/coins/format/json";
 				form.AddField("fb_id", currentRequest.value1);
-				form.AddField("total_coins", (string) currentRequest.value2);
+				form.AddField("total_coins", currentRequest.value2);
 				hashStr = Utils.Md5Sum(((string) currentRequest.value1) + ((string) currentRequest.value2) + hashCode);
 
 				if(syncingData) {
@@ -659,7 +659,7 @@ public class NetManager : MonoBehaviour
 				int carColor = ObscuredPrefs.GetInt("BodyColor");
 				int decalColor = ObscuredPrefs.GetInt("DecalColor");
 				
-				form.AddField("fb_id", (string) currentRequest.value1);
+				form.AddField("fb_id", currentRequest.value1);
 				form.AddField("f_bumper", frontBumper);
 				form.AddField("b_bumper", backBumper);
 				form.AddField("spoilers", spoiler);
@@ -722,7 +722,7 @@ public class NetManager : MonoBehaviour
 	    
 		print("Error:  " + www.error + " From " + www.url + " ...");
 
-		NetRequest currentRequest = (NetRequest) Peek();
+		NetRequest currentRequest = Peek();
 		
 	    if(www.error == null) {
 		    string EN = www.data;

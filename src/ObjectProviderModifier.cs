@@ -50,7 +50,7 @@ public class ObjectProviderModifier : MonoBehaviour {
     {
         // Gives 0 to 1 progress through the start–end distance window, e.g. start 100, end 300,
         // distance 200 gives 0.5.
-        interpolateValue = Mathf.Min(1.0f, Mathf.Max(0.0f, ((ObscuredFloat)GameManager.distance.GameValue - distanceModifierStart) / (distanceModifierEnd - distanceModifierStart)));
+        interpolateValue = Mathf.Min(1.0f, Mathf.Max(0.0f, (GameManager.distance.GameValue - distanceModifierStart) / (distanceModifierEnd - distanceModifierStart)));
 
         // Forms a peak: 0 at both ends of the window, 1 at its middle, so the modifier reaches its
         // end amount halfway and returns to the start amount.

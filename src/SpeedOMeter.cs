@@ -10,6 +10,6 @@ public class SpeedOMeter : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		transform.localRotation = Quaternion.Euler(0f, (float)GameManager.speedOMeterRotation, 0f);
+		transform.localRotation = Quaternion.Euler(0f, GameManager.speedOMeterRotation, 0f);
 	}
 }

@@ -45,11 +45,11 @@ namespace Mirage
 		/// </summary>
 		public void UpdateButtonArea()
 		{
-			if ((bool)fbButton)
+			if (fbButton)
 			{
 				fbButton.SetActive(!NetManager.instance.PlayerIsRegistered());
 			}
-			if ((bool)playerName)
+			if (playerName)
 			{
 				playerName.gameObject.SetActive(NetManager.instance.PlayerIsRegistered());
 				playerName.text = "Hi " + ObscuredPrefs.GetString("playerFirstName") + "!";
@@ -72,7 +72,7 @@ namespace Mirage
 				FB_Manager.instance.Login();
 			}
 			updater.Show();
-			if ((bool)regPromptWindow)
+			if (regPromptWindow)
 			{
 				regPromptWindow.SetActive(false);
 			}
